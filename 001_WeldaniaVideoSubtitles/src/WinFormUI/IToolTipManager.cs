@@ -1,0 +1,12 @@
+namespace Weldania.Video.Subtitles.WinFormUI
+{
+    /// <summary>
+    /// Shows and hides a single tooltip.
+    /// </summary>
+    public interface IToolTipManager
+    {
+        void ShowToolTip(string tip);
+
+        void HideToolTip();
+    }
+}
