@@ -1,4 +1,3 @@
-using Weldania.Utils.Json;
 using Weldania.Video.Subtitles.WinFormUI;
 using Newtonsoft.Json.Linq;
 using System.IO;

@@ -4,7 +4,6 @@ using System.Threading;
 using Weldania.Extractor;
 using Weldania.Video.Subtitles.WinFormUI.Controls.Widgets;
 using Weldania.Video.Subtitles.Serialize;
-using Weldania.Controls.Common;
 using System.Windows.Forms;
 
 namespace Weldania.Video.Subtitles.WinFormUI

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading;
 using Weldania.Controls;
-using Weldania.Controls.Common;
 using Weldania.Video.Subtitles.WinFormUI.Controls;
 using Weldania.Video;
 using Weldania.Video.Subtitles.Serialize;

@@ -6,7 +6,6 @@ using Weldania.Video.Subtitles.Serialize;
 using System.Windows.Forms;
 using Weldania.Video.Subtitles.SubRecog;
 using Weldania.Utils;
-using Weldania.Video.Subtitles.SubRecog.OnlineService;
 
 namespace Weldania.Video.Subtitles.WinFormUI
 {

@@ -3,7 +3,6 @@ using Weldania.Utils;
 using Weldania.Video.Subtitles.Serialize;
 using Weldania.Video.Subtitles.WinFormUI.Controls.Widgets;
 using Weldania.Video.Subtitles.WinFormUI.Tasks;
-using Weldania.Video.Subtitles.WinFormUI.Tasks.ImplTask;
 using System;
 using System.Collections.Generic;
 using System.Linq;

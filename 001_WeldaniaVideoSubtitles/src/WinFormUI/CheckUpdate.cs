@@ -1,5 +1,4 @@
 using System;
-using Weldania.Video.Subtitles.WinFormUI.View;
 using Weldania.Extractor;
 using System.Threading;
 

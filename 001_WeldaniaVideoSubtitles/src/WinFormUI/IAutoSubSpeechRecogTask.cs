@@ -1,4 +1,3 @@
-using Weldania.Common.AppData.Auth;
 using Weldania.Video.Subtitles.Serialize;
 
 namespace Weldania.Video.Subtitles.WinFormUI

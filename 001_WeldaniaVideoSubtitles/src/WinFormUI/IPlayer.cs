@@ -1,4 +1,3 @@
-using Weldania.Video.Subtitles.Common;
 
 namespace Weldania.Video.Subtitles.WinFormUI
 {

@@ -1,8 +1,5 @@
 using Weldania.Controls;
 using Weldania.Video.Subtitles.Serialize;
-using Weldania.Video.Subtitles.Common;
-using Weldania.Video.Subtitles.Common.Media;
-using Weldania.Video.Subtitles.WinFormUI.Project;
 using Weldania.Video.Subtitles.WinFormUI.Language;
 
 namespace Weldania.Video.Subtitles.WinFormUI

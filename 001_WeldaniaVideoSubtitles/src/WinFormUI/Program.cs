@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Weldania.Win.Playback;
-using StarsDreamAPI;
 using Weldania.Utils;
 
 namespace Weldania.Video.Subtitles.WinFormUI

@@ -1,5 +1,3 @@
-using Weldania.Video.Subtitles.Common;
-using Weldania.Video.Subtitles.Common.Media;
 using Weldania.Video.Subtitles.Serialize;
 using Weldania.Video.Subtitles.WinFormUI.Language;
 

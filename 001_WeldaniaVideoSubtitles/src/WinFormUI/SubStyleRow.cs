@@ -3,7 +3,6 @@ using Weldania.Controls;
 using Weldania.Utils;
 using Weldania.Video.Subtitles.Serialize;
 using Weldania.Video.Subtitles.WinFormUI.Properties;
-using Weldania.Video.Subtitles.Common;
 using System.Drawing;
 using Weldania.Video.Subtitles.WinFormUI.Language;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using Weldania.Extractor;
-using Weldania.Utils.Collections;
 
 namespace Weldania.Video.Subtitles.WinFormUI
 {

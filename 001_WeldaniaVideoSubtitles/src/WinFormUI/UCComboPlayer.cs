@@ -1,4 +1,3 @@
-using Weldania.Extractor.Core;
 using Weldania.Media.IO;
 using Weldania.Utils;
 using Weldania.Video.Subtitles.Serialize;

@@ -1,6 +1,4 @@
 using Weldania.Controls;
-using Weldania.Video.Subtitles.Common;
-using Weldania.Video.Subtitles.WinFormUI.Controller;
 using Weldania.Video.Subtitles.WinFormUI.Language;
 using Weldania.Video.Subtitles.WinFormUI.Utils;
 using System;

@@ -1,5 +1,4 @@
 using Weldania.Video.Subtitles.Serialize;
-using Weldania.Video.Subtitles.WinFormUI.Common;
 using Weldania.Video.Subtitles.WinFormUI.Properties;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Weldania.Controls;
-using Weldania.Controls.Graphic;
 using Language = Weldania.Video.Subtitles.WinFormUI.Language;
 using System.Windows.Forms;
 using Weldania.Utils;

@@ -1,8 +1,5 @@
-using Weldania.Drawing;
 using Weldania.Utils;
-using Weldania.Utils.Ex;
 using Weldania.Video.Subtitles.Serialize;
-using Weldania.Video.Subtitles.SubStyles;
 using Weldania.Video.Subtitles.WinFormUI.Language;
 using System;
 using System.ComponentModel;

@@ -2,7 +2,6 @@ using ControlExs;
 using Weldania.Image;
 using Weldania.Utils;
 using Weldania.Video.Subtitles;
-using Weldania.Video.Subtitles.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Weldania.Utils;
-using Weldania.Video.Subtitles.Membership;
 using Weldania.Video.Subtitles.WinFormUI.Language;
 using System.ComponentModel;
 using System.Drawing;

@@ -5,8 +5,6 @@ using Weldania.Media.IO;
 using System.IO;
 using Weldania.Image;
 using Weldania.Utils;
-using yeti.mmedia;
-using Weldania.Win.Playback;
 
 namespace Weldania.Video.Subtitles.WinFormUI
 {

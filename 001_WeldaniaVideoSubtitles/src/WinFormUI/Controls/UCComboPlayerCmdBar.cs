@@ -1,4 +1,3 @@
-using Weldania.Extractor.Core;
 using Weldania.Utils;
 using System;
 using System.Drawing;

@@ -1,5 +1,4 @@
 using Weldania.Controls;
-using Weldania.Geometric;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

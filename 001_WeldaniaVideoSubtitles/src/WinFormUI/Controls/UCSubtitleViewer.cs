@@ -5,7 +5,6 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls
     using System;
     using System.Drawing;
     using System.Windows.Forms;
-    using Weldania.Extractor.Core.Serializer;
 
     public partial class UCSubtitleViewer : UserControl
     {

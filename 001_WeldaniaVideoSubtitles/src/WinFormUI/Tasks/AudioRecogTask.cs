@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using yeti.mmedia;
 using Weldania.Media.IO;
 using Weldania.Video.Subtitles.SubRecog;
 

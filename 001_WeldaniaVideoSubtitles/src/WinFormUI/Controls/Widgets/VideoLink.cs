@@ -1,6 +1,5 @@
 using Weldania.Controls;
 using Weldania.Utils;
-using Weldania.Utils.ExUI;
 using Weldania.Video.Subtitles.Serialize;
 using System;
 using System.Drawing;
