@@ -1,6 +1,5 @@
 using Weldania.Controls;
 using Weldania.Video.Subtitles.WinFormUI.Language;
-using Weldania.Video.Subtitles.WinFormUI.Utils;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

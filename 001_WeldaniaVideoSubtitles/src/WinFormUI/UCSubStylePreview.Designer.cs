@@ -1,5 +1,4 @@
 using Weldania.Controls;
-using Weldania.Video.Subtitles.WinFormUI.Utils;
 using System.Drawing;
 using System.Windows.Forms;
 
