@@ -40,6 +40,7 @@ namespace Weldania.Video.Subtitles
                         onProgress((double)totalProcessed / data.Length);
                     }
                 }
+                writer.Close();
 
                 return ms.ToArray();
             }
@@ -77,6 +78,7 @@ namespace Weldania.Video.Subtitles
                             onProgress(minProgress + (maxProgress - minProgress) * totalProcessed / totalLen);
                         }
                     }
+                    writer.Close();
 
                     return ms.ToArray();
                 }

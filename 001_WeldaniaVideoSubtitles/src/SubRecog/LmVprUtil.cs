@@ -9,7 +9,6 @@ namespace Weldania.Video.Subtitles.SubRecog
     public unsafe delegate int EventDelegate(IntPtr pCustumId, IntPtr hSession, int msgtype, IntPtr pMsg, int nMsgLen);
 
     public unsafe delegate bool OnAudioTaskCancelCheckEvent();
-    public unsafe delegate void OnSubDetectedAction(double start, double end, string text);
 
 
 

@@ -46,7 +46,7 @@ namespace Weldania.Video.Subtitles.SubRecog
         public extern static IntPtr GetResult(IntPtr sessionId,
             IntPtr rslt_status, int waitTime, IntPtr errorCode);
 
-        public OnSubDetectedAction OnSubDetected { get; set; }
+        public WinFormUI.Tasks.OnSubDetectedAction OnSubDetected { get; set; }
         public OnAudioTaskCancelCheckEvent OnTaskCancelCheck { get; set; }
 
         public string GetEngineName()

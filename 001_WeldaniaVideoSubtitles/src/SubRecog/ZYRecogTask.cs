@@ -26,7 +26,7 @@ namespace Weldania.Video.Subtitles.SubRecog
             _thread.Start();
         }
 
-        private void Run()
+        internal void Run()
         {
             string url = WinFormUI.Setting.ZYSpeechRecogUrl;
             byte[] mp3Data = null;

@@ -123,11 +123,11 @@ namespace Weldania.Video.Subtitles.WinFormUI
         /// <summary>
         /// Blocking download on the calling thread.
         /// </summary>
-        private Image CreateImage(string url)
+        private System.Drawing.Image CreateImage(string url)
         {
             WebRequest request = WebRequest.Create(url);
             WebResponse response = request.GetResponse();
-            var image = Image.FromStream(response.GetResponseStream());
+            var image = System.Drawing.Image.FromStream(response.GetResponseStream());
             return image;
         }
 

@@ -83,7 +83,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 _recogTask.Lang = Langs.EN;
             }
             _recogTask.OnSubDetected = new OnSubDetectedAction(OnSubDetectedAction);
-            _recogTask.ResultFilter = new TextFilterFunc(Helper.FilterText);
+            _recogTask.ResultFilter = new TextFilterFunc(CommonHelper.FilterText);
             _recogTask.Init();
 
             _translateList = new List<SubtitleInfo>();

@@ -17,6 +17,14 @@ namespace Weldania.Video.Subtitles.WinFormUI
         {
             System.Diagnostics.Process currentProcess = System.Diagnostics.Process.GetCurrentProcess();
             System.Diagnostics.Process[] currentProcessArray = System.Diagnostics.Process.GetProcessesByName(currentProcess.ProcessName);
+            // Under Mono the other instances go by the runtime's name (mono-sgen), so they are
+            // told by this exe in their command line.
+            string exe = System.IO.Path.GetFileName(typeof(CommonHelper).Assembly.Location);
+            foreach (var p in System.Diagnostics.Process.GetProcessesByName(System.IO.Path.GetFileNameWithoutExtension(currentProcess.MainModule.FileName)))
+            {
+                string cmdLine = "/proc/" + p.Id + "/cmdline";
+                if (p.Id != currentProcess.Id && System.IO.File.Exists(cmdLine) && Array.Exists(System.IO.File.ReadAllText(cmdLine).Split('\0'), a => System.IO.Path.GetFileName(a) == exe)) return true;
+            }
             return (currentProcessArray.Length > 1);
         }
         /// <summary>

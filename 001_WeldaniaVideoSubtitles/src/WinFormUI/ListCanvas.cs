@@ -1,5 +1,5 @@
 namespace Weldania.Video.Subtitles.WinFormUI {
-	using Controls;
+	using Weldania.Controls;
 	using System.Drawing;
 	/// <summary>
 	/// Stacks its children top to bottom in fixed 42-pixel rows and grows to fit them.

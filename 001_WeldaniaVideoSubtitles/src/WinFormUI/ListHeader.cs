@@ -1,5 +1,5 @@
 namespace Weldania.Video.Subtitles.WinFormUI {
-	using Controls;
+	using Weldania.Controls;
 	using System;
 	using System.Drawing;
 	using System.Windows.Forms;
@@ -295,12 +295,12 @@ namespace Weldania.Video.Subtitles.WinFormUI {
 			Text = txt;
 			Width = 42;
 			Height = 24;
-			Cursor = Controls.Cursors.Hand;
+			Cursor = Weldania.Controls.Cursors.Hand;
 
 			FontColor = SelectedFontColor = Color.White;
 		}
 
-		protected override void OnMouseClick( Controls.MouseEventArgs e ) {
+		protected override void OnMouseClick( Weldania.Controls.MouseEventArgs e ) {
 			if ( OnClick != null )
 				OnClick(this);
 		}
@@ -367,7 +367,7 @@ namespace Weldania.Video.Subtitles.WinFormUI {
 
 		public Action<UIElement> OnClick { get; set; }
 
-		protected override void OnMouseClick( Controls.MouseEventArgs e ) {
+		protected override void OnMouseClick( Weldania.Controls.MouseEventArgs e ) {
 			if ( OnClick != null )
 				OnClick(this);
 		}
@@ -397,7 +397,7 @@ namespace Weldania.Video.Subtitles.WinFormUI {
 		public ListHeaderImageButton() {
 			Width = 12;
 			Height = 12;
-			Cursor = Controls.Cursors.Hand;
+			Cursor = Weldania.Controls.Cursors.Hand;
 		}
 
 		public override void Draw( Graphics g ) {
@@ -414,7 +414,7 @@ namespace Weldania.Video.Subtitles.WinFormUI {
 		public ListHeaderImageTextButton() {
 			Width = 100;
 			Height = 12;
-			Cursor = Controls.Cursors.Hand;
+			Cursor = Weldania.Controls.Cursors.Hand;
 
 			FontColor = Color.FromArgb(0xC5, 0xE3, 0xFF);
 		}

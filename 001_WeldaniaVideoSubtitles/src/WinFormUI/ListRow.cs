@@ -1,6 +1,6 @@
 namespace Weldania.Video.Subtitles.WinFormUI {
 	using Control = System.Windows.Forms.Control;
-	using Controls;
+	using Weldania.Controls;
 	using System;
 	using System.Drawing;
 	using System.Diagnostics;
@@ -69,7 +69,7 @@ namespace Weldania.Video.Subtitles.WinFormUI {
 				Cursor = Cursors.Hand;
 		}
 
-		protected override void OnMouseClick( Controls.MouseEventArgs e ) {
+		protected override void OnMouseClick( MouseEventArgs e ) {
 			base.OnMouseClick(e);
 
 			// Opens the URL through the shell, so the default handler for that URL runs; the base

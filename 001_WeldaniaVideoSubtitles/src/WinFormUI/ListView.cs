@@ -64,7 +64,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             return null;
         }
 
-        internal SubEditView GetDisplay(PointD point)
+        internal SubEditView GetDisplay(Weldania.Image.PointD point)
         {
             if (Controls == null) return null;
             foreach (DisplayObject d in Controls)

@@ -6,7 +6,6 @@ using System.IO;
 using System.Text;
 using Weldania.Media.IO;
 using Weldania.Utils;
-using Weldania.Utils.WinForm;
 using Weldania.Video.Analysis;
 using Weldania.Video.Subtitles.Serialize;
 using System.Net.Security;
@@ -17,10 +16,10 @@ using Newtonsoft.Json.Linq;
 
 namespace Weldania.Video.Subtitles.WinFormUI
 {
-    public class Session
+    public partial class AccountSession
     {
-        public static Session Instance;
-        public Session()
+        public static AccountSession Instance;
+        public AccountSession()
         {
         }
 
@@ -67,6 +66,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                     Setting.ZYSpeechRecogUrl = result.ZYSpeechRecogUrl;
                     Setting.ZYOCRUrl = result.ZYOCRUrl;
                     Setting.SubApiUrl = result.SubApiUrl;
+                    Setting.VideoLinksApiBasePath = result.VideoLinkApiUrl;
                     Setting.EnableAutoSub = result.EnableAutoSub;
                     if (!string.IsNullOrEmpty(ServerMsg))
                     {
@@ -230,7 +230,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             set { _signinResult = value; }
         }
 
-        public bool PadMode
+        public bool PatMode
         {
             get { return _padMode; }
             set
@@ -739,6 +739,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             {
                 return;
             }
+            Attach(set);
             lock (SyncVideo)
             {
                 Video.Sort();
@@ -795,9 +796,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
             }
         }
 
-        public void Upload()
+        public void Upload(VideoData video)
         {
-            if (Video == null)
+            if (video == null)
             {
                 return;
             }
@@ -805,18 +806,18 @@ namespace Weldania.Video.Subtitles.WinFormUI
             UploadVideoDataTask task = new UploadVideoDataTask();
             lock (SyncVideo)
             {
-                bdata = ProtoBufHelper.Serialize<VideoData>(Video);
+                bdata = ProtoBufHelper.Serialize<VideoData>(video);
                 task.Session = this;
                 task.Data = bdata;
                 task.Cookies = _cookies;
-                task.VideoId = Video.VideoId;
+                task.VideoId = video.VideoId;
             }
             task.Upload();
         }
 
         internal string GetLocalPath(string videoId)
         {
-            return "data\\" + AccountId + "\\" + videoId + ".dat";
+            return Path.Combine("data" + Path.DirectorySeparatorChar + AccountId, videoId + ".dat");
         }
 
         internal List<VideoData> GetLocalVideos()
@@ -824,7 +825,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             List<VideoData> result = new List<VideoData>();
             lock (SyncFile)
             {
-                DirectoryInfo dir = new DirectoryInfo(@"data\" + AccountId);
+                DirectoryInfo dir = new DirectoryInfo("data" + Path.DirectorySeparatorChar + AccountId);
                 if (dir.Exists)
                 {
                     foreach (FileInfo fi in dir.GetFiles("*.dat"))
@@ -847,15 +848,15 @@ namespace Weldania.Video.Subtitles.WinFormUI
             return result;
         }
 
-        public void Save()
+        public void Save(bool upload = false)
         {
             if (Save(Video))
             {
                 DateTime now = DateTime.Now;
-                if (Math.Abs((now - _lastSyncTime).Seconds) > 300)
+                if (upload || Math.Abs((now - _lastSyncTime).TotalSeconds) > 300)
                 {
                     _lastSyncTime = now;
-                    Upload();
+                    Upload(Video);
                 }
             }
         }
@@ -873,7 +874,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             }
             lock (SyncFile)
             {
-                string path = @"data\" + AccountId;
+                string path = "data" + Path.DirectorySeparatorChar + AccountId;
                 if (!Directory.Exists(path))
                 {
                     Directory.CreateDirectory(path);

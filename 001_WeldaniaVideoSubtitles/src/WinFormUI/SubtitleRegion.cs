@@ -1,6 +1,6 @@
 namespace Weldania.Video.Subtitles.WinFormUI
 {
-    public class SubtitleRegion
+    public class TimeRegion
     {
         public double LeftTime;
 

@@ -7,6 +7,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
     using System.Drawing;
     using System.Threading;
     using System.Windows.Forms;
+    using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 
     public class UCBaseList : WinStage, IToolTipManager
     {

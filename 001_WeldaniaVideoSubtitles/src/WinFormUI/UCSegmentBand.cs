@@ -8,7 +8,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using Weldania.Utils.WinForm;
 
 namespace Weldania.Video.Subtitles.WinFormUI
 {
@@ -100,7 +99,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
         protected override void OnMouseDown(Weldania.Controls.MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            if (e.Button != MouseEventArgs.Left)
+            if (e.Button != Weldania.Controls.MouseButtons.Left)
                 return;
             _movingDirection = GetMovingDirection(e.X, e.Y);
             if (_movingDirection == Direction.None)
@@ -205,7 +204,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
         public override void Draw(System.Drawing.Graphics g)
         {
             base.Draw(g);
-            g.DrawString(Segment.NumString.ToString(), new Font("微软雅黑", 8), new SolidBrush(Color.White), new PointF(2, 0));
+            g.DrawString(Segment.NumString.ToString(), new Font("微软雅黑", 8), new SolidBrush(Color.White), new System.Drawing.PointF(2, 0));
         }
 
     }

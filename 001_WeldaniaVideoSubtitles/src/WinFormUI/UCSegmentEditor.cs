@@ -148,7 +148,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             // Height - 1.
             if (this.Width < 2 || this.Height < 2)
                 return;
-            Image oldimage = this.BackgroundImage;
+            System.Drawing.Image oldimage = this.BackgroundImage;
             Bitmap bmp = new Bitmap(this.Width, this.Height, PixelFormat.Format32bppArgb);
             Graphics g = Graphics.FromImage(bmp);
             g.FillRectangle(new SolidBrush(_backColor), new Rectangle(0, 0, bmp.Width, bmp.Height));

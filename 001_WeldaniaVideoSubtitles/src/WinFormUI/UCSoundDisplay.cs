@@ -8,6 +8,9 @@ using Weldania.Image;
 using Weldania.Utils;
 using Weldania.Video.Subtitles.WinFormUI.Language;
 using Weldania.Controls;
+using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+using MouseButtons = System.Windows.Forms.MouseButtons;
+using Cursors = System.Windows.Forms.Cursors;
 
 namespace Weldania.Video.Subtitles.WinFormUI
 {
@@ -477,7 +480,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 Player.Subtitles.Add(ret);
                 Player.Subtitles.UpdateNum();
 
-                if (activeTmpSubtitle) AccountSession.Instance.Active(_tmp);
+                if (activeTmpSubtitle) AccountSession.Instance.Active(ret);
                 AccountSession.Instance.Save(false);
             }
 

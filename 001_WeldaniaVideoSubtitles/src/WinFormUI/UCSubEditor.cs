@@ -172,7 +172,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 return;
             // The old image is disposed only after the new one is assigned, so the control never
             // holds a disposed bitmap.
-            Image old = this.BackgroundImage;
+            System.Drawing.Image old = this.BackgroundImage;
             Bitmap bitmap = new Bitmap(this.Width, this.Height, PixelFormat.Format32bppArgb);
             Graphics g = Graphics.FromImage(bitmap);
             g.FillRectangle(new SolidBrush(_backColor), new Rectangle(0, 0, bitmap.Width, bitmap.Height));

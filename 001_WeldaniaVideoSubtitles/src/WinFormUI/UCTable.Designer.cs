@@ -51,7 +51,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
         #endregion
 
         #region 事件
-        void Player_OnVideoChanged(UCWorkspace sender, EventArgs e)
+        void Player_OnVideoChanged(BaseWorkspace sender, EventArgs e)
         {
             UpdateDisplay();
         }
@@ -336,7 +336,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                     Player.Subtitles.ForbiddenFireEvents = false;
                     Player.Subtitles.UpdateNum();
                 }
-                Session.Instance.Save();
+                AccountSession.Instance.Save();
             }
         }
         private void OnSubtitlePreview(SubtitleInfo sub)

@@ -4,6 +4,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Weldania.Controls;
+using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+using MouseButtons = System.Windows.Forms.MouseButtons;
+using Cursors = System.Windows.Forms.Cursors;
 using Weldania.Image;
 using Weldania.Utils;
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using Weldania.Video.Subtitles.Serialize;
 using Weldania.Utils;
-using Weldania.Utils.WinForm;
 
 namespace Weldania.Video.Subtitles.WinFormUI
 {

@@ -41,12 +41,12 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 {
                     AddCmdItem(SR.EngineSettingsSR, OnRecogSetting);
                 }
-                if (Setting.IsGeblabVision)
+                if (Setting.IsLabVision)
                 {
                     AddCmdItem(SR.ExtractAudioFeaturesSR, OnSaveAudioHashFeatures);
                     AddCmdItem(SR.SensitiveContentDetectionSR, OnSensitivePartDetect);
                 }
-                AddCmdItemExpand(SR.LanguageSR, OnSensitivePartDetect);
+                AddCmdItemExpand(SR.LanguageSR, null);
             }
             else
             {
@@ -57,7 +57,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 {
                     AddCmdItem(SR.EngineSettingsSR, OnRecogSetting);
                 }
-                if (Setting.IsGeblabVision)
+                if (Setting.IsLabVision)
                 {
                     AddCmdItem(SR.UploadCloudSR, OnUploadAutoSubtitle);
                 }

@@ -12,7 +12,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
     /// Audio helpers: waveform overview bytes (one byte per sample, scaled 0..255), raw 16-bit PCM
     /// export, one-second chunk streaming, video seek positioning and zero-crossing fingerprints.
     /// </summary>
-    class VideoHelper
+    unsafe class VideoHelper
     {
         /// <summary>
         /// Returns the cached overview for fileHash when its file exists; otherwise decodes media
@@ -104,7 +104,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
         /// each callback, so a visitor must copy samples it wants to keep. Offset is the running
         /// sample count before the current block.
         /// </summary>
-        public static void ForEachSeg(MediaFile media, TAction<SampleSeg> visiteSeg, Weldania.Utils.Stop stop,
+        public static void ForEachSeg(MediaFile media, TAction<SampleSeg> visiteSeg, Stop stop,
             TAction<double> onProgress)
         {
             using (var newMedia = new MediaFile(media.Filename))

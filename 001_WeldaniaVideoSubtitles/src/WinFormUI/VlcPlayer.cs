@@ -266,7 +266,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
         #endregion
      
         /// <summary>
-        /// A thin layer over the process heap for buffers that native code writes into. Allocations
+        /// A thin layer over unmanaged (HGlobal) memory for buffers that native code writes into. Allocations
         /// are zero-filled, and failures surface as exceptions instead of null pointers.
         /// </summary>
         internal class MemoryHeap
@@ -277,28 +277,17 @@ namespace Weldania.Video.Subtitles.WinFormUI
             private static extern int GetProcessHeap();
 
             [DllImport("kernel32")]
-            private static unsafe extern void* HeapAlloc(int hHeap, int flags, int size);
-
-            [DllImport("kernel32")]
-            private static unsafe extern bool HeapFree(int hHeap, int flags, void* block);
-
-            [DllImport("kernel32")]
-            private static unsafe extern void* HeapReAlloc(int hHeap, int flags, void* block, int size);
-
-            [DllImport("kernel32")]
             private static unsafe extern int HeapSize(int hHeap, int flags, void* block);
 
-            [DllImport("Kernel32.dll", EntryPoint = "RtlMoveMemory", SetLastError = true)]
-            public static extern unsafe void CopyMemory(void* dest, void* src, int size);
+            public static unsafe void CopyMemory(void* dest, void* src, int size) { Buffer.MemoryCopy(src, dest, size, size); }
             // Methods
             private MemoryHeap() { }
 
 
             public static unsafe void* Alloc(int size)
             {
-                // On failure, HeapAlloc returns null here because no exception flags are passed.
-                // That null is turned into OutOfMemoryException.
-                void* block = HeapAlloc(ph, HEAP_ZERO_MEMORY, size);
+                void* block = (void*)Marshal.AllocHGlobal(size);
+                for (int i = 0; i < size; i++) ((byte*)block)[i] = 0;
                 if (block == null)
                 {
                     throw new OutOfMemoryException();
@@ -308,16 +297,13 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
             public static unsafe void Free(void* block)
             {
-                if (!HeapFree(ph, 0, block))
-                {
-                    throw new InvalidOperationException();
-                }
+                Marshal.FreeHGlobal((IntPtr)block);
             }
 
             public static unsafe void* ReAlloc(void* block, int size)
             {
                 // On failure the original block is left as it was, and the caller still owns it.
-                void* tmpBlock = HeapReAlloc(ph, HEAP_ZERO_MEMORY, block, size);
+                void* tmpBlock = (void*)Marshal.ReAllocHGlobal((IntPtr)block, (IntPtr)size);
                 if (tmpBlock == null)
                 {
                     throw new OutOfMemoryException();
@@ -336,7 +322,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             }
 
             // Fields
-            private static int ph = GetProcessHeap();
+            private static int ph { get { return GetProcessHeap(); } }
         }
 
         internal sealed class MemoryVideoFrameRenderer

@@ -63,7 +63,7 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls
             if (Width < 2 || Height < 2)
                 return;
 
-            Image old = BackgroundImage;
+            System.Drawing.Image old = BackgroundImage;
             Bitmap bmp = new Bitmap(Width, Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             using (Graphics g = Graphics.FromImage(bmp))
             {

@@ -98,7 +98,7 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls
         /// <param name="image"></param>
         /// <param name="onClick"></param>
         /// <returns></returns>
-        private UCImageButton CreateButton(Bitmap image, Action onClick = null)
+        private UCImageButton CreateButton(Bitmap image, Weldania.Utils.TAction onClick = null)
         {
             UCImageButton btn = new UCImageButton();
             btn.Width = 15;

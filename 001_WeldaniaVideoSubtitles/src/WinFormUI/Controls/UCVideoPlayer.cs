@@ -3,8 +3,9 @@ using System.Linq;
 using System.Drawing;
 using Weldania.Controls;
 using System.Windows.Forms;
+using Weldania.Utils;
 
-namespace Weldania.Video.Subtitles.WinFormUI.Controls
+namespace Weldania.Video.Subtitles.WinFormUI
 {
     /// <summary>
     /// Player surface drawing the current frame letterboxed, with overlay buttons, a volume slider,
@@ -17,7 +18,18 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls
         /// <summary>
         /// 点击打开视频
         /// </summary>
-        public Action OnOpenMediaClick { get; set; }
+        public TAction OnOpenMediaClick { get; set; }
+
+        /// <summary>
+        /// 拖入媒体文件 / 拖入字幕文件
+        /// </summary>
+        public TAction<string> OnOpenMediaFile { get; set; }
+        public TAction<string> OnOpenSubtitleFile { get; set; }
+
+        /// <summary>
+        /// 实时预览：每帧绘制前把当前字幕画在画面上
+        /// </summary>
+        internal SubtitleRenderContext SubRender { get; private set; } = new SubtitleRenderContext();
 
         /// <summary>
         /// 音量改变
@@ -113,7 +125,62 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls
         public UCVideoPlayer()
         {
             DoubleBuffered = true;
+            AllowDrop = true;
             Create();
+        }
+
+        /// <summary>
+        /// A copy of the current frame, without the subtitle overlay; null when nothing is shown.
+        /// </summary>
+        public Bitmap Snap()
+        {
+            lock (SyncRoot)
+            {
+                return _image == null ? null : new Bitmap(_image);
+            }
+        }
+
+        /// <summary>
+        /// The preview button shows whether the subtitle overlay is on; clicking it toggles the
+        /// overlay.
+        /// </summary>
+        public void UpdateBtnPreview()
+        {
+            btnPreview.Image = SubRender.IsEnabled ? _previewOn : _previewOff;
+            Invalidate();
+        }
+
+        static Bitmap CreatePreviewImage(bool on)
+        {
+            var bmp = new Bitmap(28, 18);
+            using (var g = Graphics.FromImage(bmp))
+            using (var brush = new SolidBrush(on ? Color.FromArgb(34, 219, 142) : Color.FromArgb(120, 120, 120)))
+            using (var font = new Font("Microsoft YaHei", 8, FontStyle.Bold))
+            {
+                g.FillRectangle(brush, 0, 0, 28, 18);
+                var sf = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
+                g.DrawString("CC", font, Brushes.White, new RectangleF(0, 0, 28, 18), sf);
+            }
+            return bmp;
+        }
+
+        protected override void OnDragEnter(DragEventArgs e)
+        {
+            base.OnDragEnter(e);
+            if (e.Data.GetDataPresent(DataFormats.FileDrop)) e.Effect = DragDropEffects.Copy;
+        }
+
+        /// <summary>
+        /// A dropped .srt or .ass file is opened as subtitles, any other file as media.
+        /// </summary>
+        protected override void OnDragDrop(DragEventArgs e)
+        {
+            base.OnDragDrop(e);
+            var files = e.Data.GetData(DataFormats.FileDrop) as string[];
+            if (files == null || files.Length == 0) return;
+            var ext = System.IO.Path.GetExtension(files[0]).ToLowerInvariant();
+            var open = (ext == ".srt" || ext == ".ass") ? OnOpenSubtitleFile : OnOpenMediaFile;
+            if (open != null) open(files[0]);
         }
 
         /// <summary>
@@ -134,6 +201,8 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls
         ImageView btnVolume;
         ImageView btnPlay;
         ImageView btnPause;
+        ImageView btnPreview;
+        Bitmap _previewOn = CreatePreviewImage(true), _previewOff = CreatePreviewImage(false);
         VolumeSlider volumeSlider;
 
         //创建控件
@@ -143,6 +212,12 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls
             btnVolume = CreateImageView(Weldania.Video.Subtitles.WinFormUI.Properties.Resources.icon_volume);
             btnPlay = CreateImageView(Weldania.Video.Subtitles.WinFormUI.Properties.Resources.icon_play);
             btnPause = CreateImageView(Weldania.Video.Subtitles.WinFormUI.Properties.Resources.icon_pause);
+            btnPreview = CreateImageView(_previewOff);
+            btnPreview.Cursor = Weldania.Controls.Cursors.Hand;
+            btnPreview.OnClick = (item) => {
+                SubRender.IsEnabled = !SubRender.IsEnabled;
+                UpdateBtnPreview();
+            };
 
             btnEmpty.Cursor = Weldania.Controls.Cursors.Hand;
             btnVolume.Cursor = Weldania.Controls.Cursors.Hand;
@@ -164,6 +239,7 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls
             Add(btnVolume);
             Add(btnPlay);
             Add(btnPause);
+            Add(btnPreview);
 
             btnEmpty.OnClick = OnClickBox;
             btnPlay.OnClick = OnClickBox;
@@ -202,6 +278,8 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls
             btnEmpty.Y = (Height - btnEmpty.Height) / 2;
             this.volumeSlider.X = 31;
             this.volumeSlider.Y = this.Height - 112;
+            btnPreview.X = Width - btnPreview.Width - 12;
+            btnPreview.Y = 12;
         }
 
         //更新
@@ -214,6 +292,8 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls
             btnPlay.Visible = isMouseOver && !IsEmpty && !IsPlaying;
             btnPause.Visible = isMouseOver && !IsEmpty && IsPlaying;
             btnEmpty.Visible = IsEmpty;
+            // Only offered where the workspace has turned the real-time preview feature on.
+            btnPreview.Visible = isMouseOver && !IsEmpty && Setting.IsProVersionRealtimePreviewEnabled;
         }
 
         //绘制
@@ -223,6 +303,15 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls
             lock (SyncRoot)
             {
                 var bmp = this.Image;
+                Bitmap frame = null;
+                if (bmp != null && SubRender.NeedRender)
+                {
+                    // Drawn on a copy, so the stored frame stays clean while paused and the
+                    // overlay follows style and text changes at every repaint.
+                    frame = new Bitmap(bmp);
+                    SubRender.Render(frame);
+                    bmp = frame;
+                }
                 if (bmp != null && Width > 0 && Height > 0)
                 {
                     // Scale to fit: the smaller ratio keeps the aspect; e.g. 1920x1080 in 800x600
@@ -266,6 +355,7 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls
                         }
                     }
                 }
+                if (frame != null) frame.Dispose();
             }
 
             base.OnPaint(pe);

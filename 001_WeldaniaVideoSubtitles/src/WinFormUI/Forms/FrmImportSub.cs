@@ -22,7 +22,19 @@ namespace Weldania.Video.Subtitles.WinFormUI.Forms
         public string Path;
         private void btnOk_Click(object sender, EventArgs e)
         {
-            this.ImportSubFile();
+            // A file that cannot be read or parsed gives a message instead of an unhandled error.
+            try
+            {
+                this.ImportSubFile();
+            }
+            catch (NotSupportedException ex)
+            {
+                FrmMessageBox.Show(ex.Message, false);
+            }
+            catch (Exception)
+            {
+                FrmMessageBox.Show(SR.ImportSubErrorSR, false);
+            }
         }
 
         private void btnOpenFile_Click(object sender, EventArgs e)
@@ -120,7 +132,7 @@ namespace Weldania.Video.Subtitles.WinFormUI.Forms
 
             string[] srt = null;
             // Any path not ending in "srt" is read as ASS. An invalid ASS file throws
-            // NotSupportedException, which this form does not catch.
+            // NotSupportedException, whose message btnOk_Click shows.
             if (path.EndsWith("srt", StringComparison.OrdinalIgnoreCase))
             {
                 srt = File.ReadAllLines(path);

@@ -9,7 +9,7 @@ namespace Weldania.Video.Subtitles.WinFormUI.Tasks
     /// <summary>
     /// 识别语音字幕
     /// </summary>
-    public class AudioRecogTask : IRecogTask
+    public class AudioRecogTask
     {
         //异步线程数
         private const int AudioRecogThreadCount = 3;
@@ -168,7 +168,7 @@ namespace Weldania.Video.Subtitles.WinFormUI.Tasks
                 SpeechRecogAction recog = new SpeechRecogAction();
                 recog.Data = data;
                 recog.Subtitle = sub;
-                recog.Lang = Session.Instance.Video.LangFrom;
+                recog.Lang = AccountSession.Instance.Video.LangFrom;
                 recog.ResultFilter = CommonHelper.FilterText;
                 recog.OnSubDetected = OnSubDetected;
                 _worker.Add(recog);

@@ -32,7 +32,7 @@ namespace Weldania.Video.Subtitles.WinFormUI.Tasks
         /// </summary>
         int GetFinishedCount();
 
-        CSharpWin.Stop StopCmd { get; set; }
+        Stop StopCmd { get; set; }
     }
 
 }

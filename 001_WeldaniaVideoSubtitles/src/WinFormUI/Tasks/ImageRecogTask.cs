@@ -7,7 +7,7 @@ using Weldania.Video.Subtitles.WinFormUI.Controls;
 namespace Weldania.Video.Subtitles.WinFormUI.Tasks
 {
     //图像识别
-    public class ImageRecogTask : IRecogTask
+    public class ImageRecogTask
     {
         //线程
         private const int ImageRecogThreadCount = 1;
@@ -143,7 +143,7 @@ namespace Weldania.Video.Subtitles.WinFormUI.Tasks
                                 SubImageRecogAction recog = new SubImageRecogAction();
                                 recog.Data = data;
                                 recog.Subtitle = sub;
-                                recog.Lang = Session.Instance.Video.LangFrom;
+                                recog.Lang = AccountSession.Instance.Video.LangFrom;
                                 recog.OnSubDetected = OnSubDetected;
                                 _worker.Add(recog);
 

@@ -9,7 +9,7 @@ namespace Weldania.Video.Subtitles.WinFormUI.Tasks
     /// Queues each subtitle's audio as a SpeechRecogAction on a SubTaskWorker with
     /// AudioRecogThreadCount threads.
     /// </summary>
-    public class PCMAudioRecogTask : IRecogTask
+    public class PCMAudioRecogTask
     {
         public Langs Lang
         {

@@ -27,7 +27,7 @@ namespace Weldania.Video.Subtitles.WinFormUI.Tasks
 
             // The "ZD" engine borrows a pooled session and returns it with Put. Any other value
             // creates a new ZYSession for each action.
-            if (Session.SpeechRecogEngine == "ZD")
+            if (AccountSession.SpeechRecogEngine == "ZD")
             {
                 ZiDongSession session = ZiDongSession.Get();
                 text = session.Recog(Data, Lang);

@@ -21,8 +21,7 @@ namespace Weldania.Video.Subtitles.WinFormUI.Core.Helper
             // Any extension that does not end in "srt" is parsed as ASS.
             if (ext.EndsWith("srt"))
             {
-                // The separator is matched as literal text by IndexOf, not as a pattern.
-                lines = SplitString(content, "\\r*\\n");
+                lines = System.Text.RegularExpressions.Regex.Split(content, "\\r*\\n");
             }
             else
             {

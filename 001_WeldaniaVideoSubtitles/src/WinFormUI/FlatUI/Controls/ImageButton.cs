@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Windows.Forms.VisualStyles;
 using Weldania.Image;
+using PointF = System.Drawing.PointF;
 using Weldania.Video.Subtitles.WinFormUI.Skin;
 
 

@@ -1,0 +1,5 @@
+namespace Weldania.Utils.WinForm
+{
+    public delegate void Action();
+    public delegate void Action<T>(T arg);
+}

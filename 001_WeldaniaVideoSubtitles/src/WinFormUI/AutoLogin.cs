@@ -1,0 +1,31 @@
+using System.IO;
+
+namespace Weldania.Video.Subtitles.WinFormUI
+{
+    /// <summary>
+    /// Keeps the account for automatic sign-in as "account|password" in autologin.dat in the
+    /// working directory, beside global.dat.
+    /// </summary>
+    public static class AutoLogin
+    {
+        const string FileName = "autologin.dat";
+
+        /// <summary>
+        /// The kept "account|password", or null when nothing is kept.
+        /// </summary>
+        public static string GetInfo()
+        {
+            return File.Exists(FileName) ? File.ReadAllText(FileName).Trim() : null;
+        }
+
+        public static void Save(string account, string pwd)
+        {
+            File.WriteAllText(FileName, account + "|" + pwd);
+        }
+
+        public static void Clear()
+        {
+            if (File.Exists(FileName)) File.Delete(FileName);
+        }
+    }
+}
