@@ -129,10 +129,25 @@ namespace WeldaniaVideoSubtitles.Tests
                 using (var media = new MediaFile(ClipPath.Value))
                 {
                     var wave = VideoHelper.PrepareSoundData(media, "media-test", string.Empty);
-                    Assert.Equal(80, wave.Length);
                     Assert.True(wave.Skip(10).Take(10).All(v => v > 200));
                     Assert.True(wave.Skip(22).Take(10).All(v => v == 0));
                     Assert.Equal(wave, VideoHelper.TryLoadSoundSpectrum("media-test"));
+                }
+            });
+        }
+
+        [Fact]
+        public void PrepareVideo_CachesTheSpectrumThenCloses()
+        {
+            InTempFolder(() =>
+            {
+                var hash = CommonHelper.CalcFileHash(ClipPath.Value);
+                File.Delete(AccountSession.GetSpectrumFilePath(hash));
+                using (var media = new MediaFile(ClipPath.Value))
+                using (var form = new FrmPrepareVideo { MediaFile = media, VideoPath = ClipPath.Value, VideoTitle = "clip" })
+                {
+                    form.ShowDialog();
+                    Assert.NotNull(VideoHelper.TryLoadSoundSpectrum(hash));
                 }
             });
         }

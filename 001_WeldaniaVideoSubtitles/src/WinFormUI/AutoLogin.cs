@@ -18,14 +18,12 @@ namespace Weldania.Video.Subtitles.WinFormUI
             return File.Exists(FileName) ? File.ReadAllText(FileName).Trim() : null;
         }
 
+        /// <summary>
+        /// Kept by the sign-in form when the user asks to be signed in automatically.
+        /// </summary>
         public static void Save(string account, string pwd)
         {
             File.WriteAllText(FileName, account + "|" + pwd);
-        }
-
-        public static void Clear()
-        {
-            if (File.Exists(FileName)) File.Delete(FileName);
         }
     }
 }

@@ -54,7 +54,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                             if (sep < _audioData.Count)
                                 _audioData[sep] += Math.Abs(v * (1.0 / short.MaxValue / 1600));
                             else
-                                _audioData.Add(v * (1.0 / short.MaxValue / 1600));
+                                _audioData.Add(Math.Abs(v * (1.0 / short.MaxValue / 1600)));
                         }
                     }
                 }

@@ -100,7 +100,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             _translateCandidateList = new List<SubtitleInfo>();
             // The second engine is used only when the setting allows it and the account's engine
             // is not "BD".
-            if (Weldania.Video.Subtitles.Setting.IsDoubleEngineEnabledInPlayerVersion && AccountSession.SpeechRecogEngine !="BD")
+            if (Setting.IsDoubleEngineEnabledInPlayerVersion && AccountSession.SpeechRecogEngine !="BD")
             {
                 _candidateRecogTask = new CandidateBatchSubSpeechRecogTask();
                 _candidateRecogTask.Lang = _recogTask.Lang;

@@ -17,7 +17,6 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
         public BaseFieldPopupForm()
         {
-            FormBorderStyle = FormBorderStyle.None;
             StartPosition = FormStartPosition.CenterScreen;
             HideCmdButtons();
             ClientSize = new Size(400, 0);

@@ -56,6 +56,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             set
             {
                 _style = value;
+                if (!_font.Items.Contains(value.FontName)) _font.Items.Add(value.FontName);
                 _font.SelectedItem = value.FontName;
                 _size.Value = Math.Max(_size.Minimum, Math.Min(_size.Maximum, value.FontSize));
                 _fontColor.BackColor = Color.FromArgb(value.FontColor);

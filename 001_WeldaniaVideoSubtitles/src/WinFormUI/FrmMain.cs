@@ -25,6 +25,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
         private UCWorkspace _workspace;
         private UCMainBar _mainBar;
         private readonly Panel _topBar = new Panel { Dock = DockStyle.Top, Height = 40 };
+        private readonly FlowLayoutPanel _menuButtons = new FlowLayoutPanel { Dock = DockStyle.Right, AutoSize = true, FlowDirection = FlowDirection.RightToLeft, Padding = new Padding(0, 12, 10, 0) };
         private readonly Label _lbStatus = new Label { AutoSize = true, Location = new Point(12, 12), ForeColor = Color.White };
         private readonly UCTopCmdList _topCmdList = new UCTopCmdList { Width = 200, Visible = false };
         private readonly UCUserCmdList _userCmdList = new UCUserCmdList { Width = 160, Visible = false };
@@ -40,9 +41,38 @@ namespace Weldania.Video.Subtitles.WinFormUI
             Text = AccountSession.Instance.ExeTitle;
             if (isPlayerVersion)
             {
-                // The player edition: its joins come with its own issue.
+                // The player edition: the player under the top bar with the basic menus.
                 ClientSize = new Size(1280, 760);
-                Controls.Add(new UCComboPlayer { Dock = DockStyle.Fill });
+                var player = new UCComboPlayer { Dock = DockStyle.Fill };
+                TAction openFile = () => FormHelper.OpenFile(this, path => PlayVideo(player, path, false), Setting.VideoFileFilter);
+                player.BindEvent(openFile, () => PlayVideo(player, player.GetUrl(), true));
+                player.OnStatusMsgChange = msg => FormClassHelper.InvokeAction(this, () => _lbStatus.Text = msg);
+                FrmSideBox sideBox = null;
+                player.OnBarrageButtonClick = () => (sideBox ?? (sideBox = new FrmSideBox(this, player))).Toggle();
+                _topCmdList.OnOpenVideoFile = Menu(_topCmdList, openFile);
+                _topCmdList.OnOpenOnlineVideo = Menu(_topCmdList, player.ShowIndexPage);
+                _topCmdList.OnAutoSubSetting = Menu(_topCmdList, () => Popup(new FrmAudioSegSetting
+                {
+                    Threshold = Setting.AutoSubParams.Threshold,
+                    SplitTimeSpanMS = Setting.AutoSubParams.SplitTimeSpanMS,
+                    HeadExtendMS = Setting.AutoSubParams.HeadExtendMS,
+                    TailExtendMS = Setting.AutoSubParams.TailExtendMS
+                }));
+                _topCmdList.OnRecogSetting = Menu(_topCmdList, () => Popup(new FrmEngineSetting()));
+                _topCmdList.OnUploadAutoSubtitle = Menu(_topCmdList, () => UploadAutoSubtitles(player.VideoData));
+                _topCmdList.Init(false);
+                _userCmdList.OnShowMsgs = Menu(_userCmdList, ShowMessages);
+                _userCmdList.OnSignOut = Menu(_userCmdList, SignOut);
+                _userCmdList.Init(false);
+                _topBar.BackColor = Setting.ThemeColor;
+                _topBar.Controls.Add(_lbStatus);
+                _topBar.Controls.Add(_menuButtons);
+                AddMenuButton(SR.PersonalCenterSR, _userCmdList);
+                AddMenuButton(SR.SetSR, _topCmdList);
+                Controls.Add(player);
+                Controls.Add(_topBar);
+                Controls.Add(_topCmdList);
+                Controls.Add(_userCmdList);
                 return;
             }
 
@@ -79,19 +109,21 @@ namespace Weldania.Video.Subtitles.WinFormUI
             _mainBar.InitCmdBar();
 
             _topCmdList.OnOpenVideoFile = Menu(_topCmdList, _workspace.OnOpenVideo);
-            _topCmdList.OnOpenVideoList = Menu(_topCmdList, ShowVideoList);
-            _topCmdList.OnSetShortcutKey = Menu(_topCmdList, EditShortcutKeys);
-            _topCmdList.OnRecogSetting = Menu(_topCmdList, EditEngineSettings);
+            _topCmdList.OnOpenVideoList = Menu(_topCmdList, () => Popup(new FrmVideoList { OnOpen = LoadVideo }));
+            _topCmdList.OnSetShortcutKey = Menu(_topCmdList, () => Popup(new FrmShortcutKeys()));
+            _topCmdList.OnRecogSetting = Menu(_topCmdList, () => Popup(new FrmEngineSetting()));
             _topCmdList.OnSave = Menu(_topCmdList, Save);
             _topCmdList.OnSaveAudioHashFeatures = Menu(_topCmdList, _workspace.SaveAudioHashFeatures);
             _topCmdList.OnSensitivePartDetect = Menu(_topCmdList, _workspace.DetectSensitivePart);
             _topCmdList.Init(true);
             _userCmdList.OnShowMsgs = Menu(_userCmdList, ShowMessages);
             _userCmdList.OnSignOut = Menu(_userCmdList, SignOut);
+            _userCmdList.OnShowTasks = Menu(_userCmdList, ShowTasks);
             _userCmdList.Init(true);
 
             _topBar.BackColor = Setting.ThemeColor;
             _topBar.Controls.Add(_lbStatus);
+            _topBar.Controls.Add(_menuButtons);
             AddMenuButton(SR.PersonalCenterSR, _userCmdList);
             AddMenuButton(SR.SetSR, _topCmdList);
             Controls.Add(box);
@@ -139,22 +171,18 @@ namespace Weldania.Video.Subtitles.WinFormUI
         #region menus
 
         /// <summary>
-        /// A button on the top bar, right-aligned, that shows or hides the menu below it.
+        /// A button on the right of the top bar that shows or hides the menu below it.
         /// </summary>
         private void AddMenuButton(string text, UCBaseCmdList menu)
         {
-            var btn = new Label { Text = text, AutoSize = true, ForeColor = Color.White, Cursor = Cursors.Hand, Anchor = AnchorStyles.Top | AnchorStyles.Right };
-            int left = ClientSize.Width - 20;
-            foreach (Control c in _topBar.Controls)
-                if (c != _lbStatus) left = Math.Min(left, c.Left - 20);
-            btn.Location = new Point(left - TextRenderer.MeasureText(text, btn.Font).Width, 12);
+            var btn = new Label { Text = text, AutoSize = true, ForeColor = Color.White, Cursor = Cursors.Hand, Margin = new Padding(10, 0, 10, 0) };
             btn.Click += (s, e) =>
             {
                 menu.Visible = !menu.Visible;
                 menu.Location = PointToClient(btn.PointToScreen(new Point(btn.Width - menu.Width, btn.Height + 8)));
                 menu.BringToFront();
             };
-            _topBar.Controls.Add(btn);
+            _menuButtons.Controls.Add(btn);
         }
 
         /// <summary>
@@ -167,6 +195,11 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 menu.Visible = false;
                 work();
             };
+        }
+
+        private static void Popup(Form frm)
+        {
+            using (frm) frm.ShowDialog();
         }
 
         #endregion
@@ -236,6 +269,11 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
         private void LoadVideo(VideoData video)
         {
+            if (!File.Exists(video.VideoPath))
+            {
+                FrmMessageBox.Show(SR.FileNotExistSR, false);
+                return;
+            }
             try
             {
                 _workspace.LoadVideo(video);
@@ -247,44 +285,57 @@ namespace Weldania.Video.Subtitles.WinFormUI
             }
         }
 
-        /// <summary>
-        /// The saved projects of the account (of this computer while signed out); the chosen one
-        /// opens in the workspace.
-        /// </summary>
-        private void ShowVideoList()
-        {
-            List<VideoData> videos;
-            try
-            {
-                videos = AccountSession.Instance.IsOnline ? AccountSession.GetVideos() : AccountSession.Instance.GetLocalVideos();
-            }
-            catch (Exception ex)
-            {
-                FrmMessageBox.Show(ex.Message, false);
-                return;
-            }
-            if (videos.Count == 0)
-            {
-                FrmMessageBox.Show(SR.VideoListNullSR, false);
-                return;
-            }
-            var list = new ListBox { Dock = DockStyle.Fill, DisplayMember = "Title", IntegralHeight = false };
-            list.Items.AddRange(videos.ToArray());
-            list.SelectedIndex = 0;
-            list.DoubleClick += (s, e) => list.FindForm().DialogResult = DialogResult.OK;
-            if (ShowPlainDialog(SR.MyMediaSR, list, new Size(420, 320)) != DialogResult.OK) return;
-            var video = (VideoData)list.SelectedItem;
-            if (!File.Exists(video.VideoPath))
-            {
-                FrmMessageBox.Show(SR.FileNotExistSR, false);
-                return;
-            }
-            LoadVideo(video);
-        }
-
         #endregion
 
         #region commands
+
+        /// <summary>
+        /// A file, or a URL typed on the player's index page; a video that cannot be played is
+        /// reported.
+        /// </summary>
+        private static void PlayVideo(UCComboPlayer player, string path, bool isOnlineVideo)
+        {
+            if (string.IsNullOrEmpty(path)) return;
+            try
+            {
+                player.PlayVideo(path, isOnlineVideo);
+            }
+            catch (Exception ex)
+            {
+                Log.Save(ex);
+                FrmMessageBox.Show(ex.Message, false);
+            }
+        }
+
+        /// <summary>
+        /// The lab's upload of the player's automatic subtitles to the cloud cache (AutoSubSession),
+        /// under the id the player looks them up by: the file hash, or "url" and the path's hash
+        /// for an online video.
+        /// </summary>
+        private void UploadAutoSubtitles(VideoData video)
+        {
+            if (video == null || video.Subtitles == null || video.Subtitles.Count == 0)
+            {
+                FrmMessageBox.Show(SR.NoDataSaveSR, false);
+                return;
+            }
+            var data = new VideoData
+            {
+                VideoId = video.IsOnlineVideo ? "url" + Math.Abs(video.VideoPath.GetHashCode()) : video.FileHash,
+                Title = video.Title,
+                LangFrom = video.LangFrom,
+                LangTo = video.LangTo,
+                IsOnlineVideo = video.IsOnlineVideo,
+                Subtitles = new List<SubtitleData>(video.Subtitles)
+            };
+            new AsyncInvoke<bool>(() => AutoSubSession.Instance.Add(data))
+                .OnComplete(ok => FormClassHelper.InvokeAction(this, () =>
+                {
+                    if (ok) _lbStatus.Text = SR.SaveSuccessSR;
+                    else AutoSubSession.Instance.ShowWebRequestError();
+                }))
+                .AsyncRun();
+        }
 
         private bool HasVideo()
         {
@@ -387,89 +438,38 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
         private void ShowMessages()
         {
-            var panel = new UCInfoCenter { Dock = DockStyle.Fill, Workspace = _workspace };
-            panel.Init();
-            panel.UpdateDisplay();
-            ShowPlainDialog(SR.MsgCenterSR, panel, new Size(480, 400));
+            using (var frm = new Form { Text = SR.MsgCenterSR, ClientSize = new Size(480, 400), StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false })
+            {
+                var panel = new UCInfoCenter { Dock = DockStyle.Fill, Workspace = _workspace };
+                frm.Controls.Add(panel);
+                panel.Init();
+                panel.UpdateDisplay();
+                frm.ShowDialog(this);
+            }
+        }
+
+        /// <summary>
+        /// The team tasks; a task opened from the list is loaded once the list has closed.
+        /// </summary>
+        private void ShowTasks()
+        {
+            if (!UIHelper.EnsureLogin(Strings.NeedLogin)) return;
+            VideoData chosen = null;
+            using (var frm = new Form { Text = SR.SubtitleTaskSR, ClientSize = new Size(900, 480), StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false })
+            {
+                var list = new UCTaskList { Dock = DockStyle.Fill, OnLoadVideo = video => { chosen = video; frm.Close(); } };
+                frm.Controls.Add(list);
+                list.UpdateDisplay();
+                list.UpdateTasks();
+                frm.ShowDialog(this);
+            }
+            if (chosen != null) TeamSession.Instance.PrepairLoadVideoData(chosen, LoadVideo);
         }
 
         private void SignOut()
         {
             AccountSession.Instance.SignOut(err => FrmMessageBox.Show(err, false),
                 () => FrmMessageBox.Show(SR.AccountSuccessfullyExitedSR, false));
-        }
-
-        #endregion
-
-        #region settings
-
-        /// <summary>
-        /// The shortcut keys as global.dat keeps them, entries separated by ';'.
-        /// </summary>
-        private void EditShortcutKeys()
-        {
-            string[] values = EditValues(SR.ShortcutSettingsSR, new[] { SR.ShortcutSettingsSR }, new[] { Setting.ShorcutKeys });
-            if (values == null) return;
-            Setting.ShorcutKeys = values[0];
-            Setting.Save();
-        }
-
-        /// <summary>
-        /// The engine keys global.dat keeps, under the names it keeps them by.
-        /// </summary>
-        private void EditEngineSettings()
-        {
-            string[] values = EditValues(SR.EngineSettingsSR, new[] { "ms1", "ms2", "ms3", "ms4", "gid", "gsecret", "grefresh" },
-                new[] { Setting.MS_Id1, Setting.MS_Id2, Setting.MS_Id3, Setting.MS_Id4, Setting.GoogleClient_id, Setting.GoogleClient_secret, Setting.GoogleRefresh_token });
-            if (values == null) return;
-            Setting.MS_Id1 = values[0];
-            Setting.MS_Id2 = values[1];
-            Setting.MS_Id3 = values[2];
-            Setting.MS_Id4 = values[3];
-            Setting.GoogleClient_id = values[4];
-            Setting.GoogleClient_secret = values[5];
-            Setting.GoogleRefresh_token = values[6];
-            Setting.Save();
-        }
-
-        /// <summary>
-        /// A form with one text box per value; the edited values on OK, null otherwise.
-        /// </summary>
-        private string[] EditValues(string title, string[] names, string[] values)
-        {
-            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, Padding = new Padding(10) };
-            table.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 110));
-            table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
-            var boxes = new TextBox[values.Length];
-            for (int i = 0; i < values.Length; i++)
-            {
-                table.Controls.Add(new Label { Text = names[i], AutoSize = true, Anchor = AnchorStyles.Left }, 0, i);
-                boxes[i] = new TextBox { Text = values[i], Dock = DockStyle.Fill };
-                table.Controls.Add(boxes[i], 1, i);
-            }
-            if (ShowPlainDialog(title, table, new Size(460, values.Length * 30 + 30)) != DialogResult.OK) return null;
-            return Array.ConvertAll(boxes, b => b.Text.Trim());
-        }
-
-        /// <summary>
-        /// A modal form holding content above OK and Cancel.
-        /// </summary>
-        private DialogResult ShowPlainDialog(string title, Control content, Size contentSize)
-        {
-            using (var frm = new Form { Text = title, StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false, MinimizeBox = false, MaximizeBox = false })
-            {
-                var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft, Padding = new Padding(6) };
-                var btnCancel = new Button { Text = SR.CancelSR, DialogResult = DialogResult.Cancel };
-                var btnOk = new Button { Text = SR.SubmitSR, DialogResult = DialogResult.OK };
-                buttons.Controls.Add(btnCancel);
-                buttons.Controls.Add(btnOk);
-                frm.ClientSize = new Size(contentSize.Width, contentSize.Height + buttons.Height);
-                frm.Controls.Add(content);
-                frm.Controls.Add(buttons);
-                frm.AcceptButton = btnOk;
-                frm.CancelButton = btnCancel;
-                return frm.ShowDialog(this);
-            }
         }
 
         #endregion

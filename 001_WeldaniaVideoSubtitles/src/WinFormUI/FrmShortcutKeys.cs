@@ -24,7 +24,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             {
                 e.SuppressKeyPress = true;
                 if (e.KeyCode == Keys.ControlKey || e.KeyCode == Keys.ShiftKey || e.KeyCode == Keys.Menu) return;
-                _key.Text = e.KeyData.ToString().Replace(", ", "+");
+                _key.Text = new KeysConverter().ConvertToString(e.KeyData);
                 if (!_list.Items.Contains(_key.Text)) _list.Items.Add(_key.Text);
             };
             var del = AddField(null, new Button { Text = SR.DeleteSR, FlatStyle = FlatStyle.Flat, Height = 26 }, 80);

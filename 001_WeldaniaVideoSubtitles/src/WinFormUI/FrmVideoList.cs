@@ -8,8 +8,8 @@ using Weldania.Video.Subtitles.WinFormUI.Language;
 namespace Weldania.Video.Subtitles.WinFormUI
 {
     /// <summary>
-    /// The account's saved videos; the chosen one (double click or OK) goes to OnOpen. When the
-    /// server list cannot be had, the videos saved on this computer are listed.
+    /// The account's saved videos, from the server when signed in, else those saved on this
+    /// computer; the chosen one (double click or OK) goes to OnOpen once the list is closed.
     /// </summary>
     public class FrmVideoList : BaseFieldPopupForm
     {
@@ -37,11 +37,12 @@ namespace Weldania.Video.Subtitles.WinFormUI
             List<VideoData> videos;
             try
             {
-                videos = AccountSession.GetVideos();
+                videos = AccountSession.Instance.IsOnline ? AccountSession.GetVideos() : AccountSession.Instance.GetLocalVideos();
             }
-            catch
+            catch (Exception ex)
             {
-                videos = AccountSession.Instance.GetLocalVideos();
+                FrmMessageBox.Show(ex.Message, false);
+                return;
             }
             foreach (var v in videos)
                 _list.Items.Add(new ListViewItem(new[] { v.Title, v.VideoPath }) { Tag = v });

@@ -106,6 +106,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
             base.Update();
             if (_cvs == null || _vScoller == null) return;
             double range = ScrollRange;
+            // Rows may have been removed since the last scroll, so the list is kept in range.
+            _cvs.Y = Math.Max(-range, Math.Min(0, _cvs.Y));
             _vScoller.Visible = range > 0;
             if (range <= 0) return;
             _vScoller.ThumbHeight = Height * (double)Height / _cvs.RealHeight;

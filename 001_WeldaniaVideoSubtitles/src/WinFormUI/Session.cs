@@ -223,7 +223,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             {
                 if (_signinResult == null)
                 {
-                    Forms.FrmMessageBox.Show("登录失效，请重新登录！", false);
+                    FrmMessageBox.Show("登录失效，请重新登录！", false);
                 }
                 return _signinResult;
             }

@@ -74,6 +74,11 @@ namespace Weldania.Video.Subtitles.WinFormUI
         private Weldania.Video.Subtitles.WinFormUI.Controls.UCComboPlayerCmdBar cmds;
         private Weldania.Video.Subtitles.WinFormUI.Controls.UCAlphaBlendTextBox tbUrl;
 
+        internal VideoData VideoData
+        {
+            get { return _videoData; }
+        }
+
         public double TotalTime
         {
             get { return _totalTime; }
@@ -771,6 +776,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
             this.surface.Image = null;
             cmds.SetProgress(0);
             cmds.SetTime(0, 0);
+            this.tbUrl.Visible = true;
+            this.surface.Controls.Add(this.tbUrl);
+            this.surface.HideIndexPage = false;
         }
  
         /// <length> 重置字幕相关状态 </length>

@@ -48,24 +48,16 @@ namespace Weldania.Video.Subtitles.WinFormUI
     /// </summary>
     public class UCKeyword : UserControl
     {
-        TextBox _tb = new TextBox { BorderStyle = BorderStyle.None, Font = new Font("Microsoft YaHei", 9f) };
+        TextBox _tb = new TextBox { BorderStyle = BorderStyle.FixedSingle, Dock = DockStyle.Fill, Font = new Font("Microsoft YaHei", 9f) };
         bool _silent;
 
         public Action<string> OnSearch { get; set; }
 
         public UCKeyword()
         {
-            _tb.SetBounds(4, 3, Width - 8, Height - 6);
-            _tb.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
             _tb.TextChanged += (s, e) => { if (!_silent && OnSearch != null) OnSearch(_tb.Text.Trim()); };
             Controls.Add(_tb);
             new ToolTip().SetToolTip(_tb, Language.SR.SearchSubSR);
-        }
-
-        protected override void OnBackColorChanged(EventArgs e)
-        {
-            base.OnBackColorChanged(e);
-            _tb.BackColor = BackColor;
         }
 
         /// <summary>

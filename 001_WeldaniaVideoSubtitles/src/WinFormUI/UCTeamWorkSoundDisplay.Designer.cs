@@ -145,7 +145,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             if (_tmp == null)
             {
                 _dragging = false;
-                this.AddTmpSegment(Width / 2);
+                this.AddTmpSegment(TimeToLocation(Player.Current));
             }
             else if (!_dragging && this.insertLimit != null && _tmp != null)
             {
@@ -634,6 +634,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
+            this.SizeChanged += new System.EventHandler(this.UCSoundDisplay_SizeChanged);
         }
 
         #endregion

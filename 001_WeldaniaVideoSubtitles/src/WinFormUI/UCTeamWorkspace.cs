@@ -248,6 +248,21 @@ namespace Weldania.Video.Subtitles.WinFormUI
             trace.SetValueWithOutFireVideoChangedEvent((int)(rate * trace.Maximum));
         }
 
+        protected override void AfterTime(double time)
+        {
+            Sound.UpdateTmpSubtitle(time);
+        }
+
+        /// <summary>
+        /// Space down and up from the form, taken while the video plays in an editable task.
+        /// </summary>
+        internal bool PressSpace(bool down)
+        {
+            if (!Sound.Editable || Paused) return false;
+            if (down) Sound.PressSpaceDown(); else Sound.PressSpaceUp();
+            return true;
+        }
+
         void Segments_OnChanged(SegmentSet sender, EventArgs e)
         {
             FireVideoChangedEvent();

@@ -49,13 +49,23 @@ namespace Weldania.Video.Subtitles.WinFormUI {
 
             _player = box;
             _trace = trace;
+
+            // The step handlers below have no controls in the designer; they get small buttons left
+            // of the waveform zoom buttons.
+            var steps = new[] { Tuple.Create("-10s", (EventHandler)btnRewind_Click), Tuple.Create("-1s", (EventHandler)btnPrev1_Click), Tuple.Create("+1s", (EventHandler)btnNext1_Click), Tuple.Create("+10s", (EventHandler)btnForward_Click) };
+            for (int i = 0; i < steps.Length; i++) {
+                var step = new Label { Text = steps[i].Item1, ForeColor = Color.FromArgb(197, 227, 255), BackColor = cvsSound.BackColor, Cursor = Cursors.Hand, TextAlign = ContentAlignment.MiddleCenter, Anchor = AnchorStyles.Top | AnchorStyles.Right, Bounds = new Rectangle(1204 + i * 36, 241, 34, 16) };
+                step.Click += steps[i].Item2;
+                Controls.Add(step);
+                step.BringToFront();
+            }
         }
 
         internal SubtitleRenderContext SubContext {
             get { return _player.SubRender; }
         }
 
-        void Subtitles_OnSubtitleChanged(Weldania.Video.Subtitles.Serialize.SubtitleInfo sender, System.EventArgs e) {
+        void Subtitles_OnSubtitleChanged(SubtitleInfo sender, System.EventArgs e) {
             UpdateRatesDisplay();
             UpdateOverlay();
         }
@@ -305,6 +315,7 @@ namespace Weldania.Video.Subtitles.WinFormUI {
             if (sub != null && sub.SubStyle != null) {
                 SubContext.SubStyle = sub.SubStyle;
             }
+            _player.Invalidate();
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace Weldania.Extractor
 {
     /// <summary>
     /// Plain HTTP GET and form POST sharing one cookie container. A call returns the response body;
-    /// on failure it returns null, keeps the error in Exception and raises ExceptionReceived with an
+    /// on failure it returns an empty string, keeps the error in Exception and raises ExceptionReceived with an
     /// exception naming the address, whose InnerException is the error.
     /// </summary>
     public class Crawler
@@ -104,7 +104,7 @@ namespace Weldania.Extractor
         {
             Exception = ex;
             if (ExceptionReceived != null) ExceptionReceived(this, new Exception("请求失败: " + url, ex));
-            return null;
+            return string.Empty;
         }
 
         private static Encoding GetEncoding(string contentType, Encoding fallback)

@@ -29,7 +29,7 @@ namespace Weldania.Video.Subtitles.WinFormUI.Test
                     reader.VideoStream.NextFrame();
                     reader.VideoStream.NextFrame();
                     reader.VideoStream.NextFrame();
-                    reader.VideoStream.NextFrame().ShowDialog(null, true);
+                    using (var frm = new System.Windows.Forms.Form { BackgroundImage = reader.VideoStream.NextFrame().ToBitmap(), BackgroundImageLayout = System.Windows.Forms.ImageLayout.Zoom }) frm.ShowDialog();
                 }
             }
         }

@@ -25,13 +25,7 @@ namespace Weldania.Video.Subtitles.Serialize
             MarginLeft = MarginRight = MarginTop = MarginBottom = 10;
         }
 
-        private static SubtitleStyle _defaultStyle = new SubtitleStyle() { Title = "默认样式" };
-
-        public static SubtitleStyle DefaultStyle
-        {
-            get { return _defaultStyle; }
-            set { _defaultStyle = value; }
-        }
+        public static SubtitleStyle DefaultStyle { get; } = new SubtitleStyle() { Title = "默认样式" };
 
         [ProtoMember(1)]
         public string Id { get; set; }
