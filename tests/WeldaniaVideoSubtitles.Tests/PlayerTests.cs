@@ -169,6 +169,7 @@ namespace WeldaniaVideoSubtitles.Tests
             sub.Add(new SubtitleContentData { Key = "CN", Value = "谢谢" });
             video.Add(sub);
 
+            if (AccountSession.Instance == null) AccountSession.Instance = new AccountSession();
             Assert.Null(AutoSubSession.Instance.Get(video.VideoId));
             Assert.True(AutoSubSession.Instance.Add(video));
             var back = AutoSubSession.Instance.Get(video.VideoId);

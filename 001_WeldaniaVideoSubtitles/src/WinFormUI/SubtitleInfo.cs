@@ -9,7 +9,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
     /// raises OnChanged; Num (shown as NumString) is set by SubtitleSet.UpdateNum and raises
     /// nothing.
     /// </summary>
-    public class SubtitleInfo
+    public class SubtitleInfo : IComparable<SubtitleInfo>
     {
         double _start;
         double _end;
@@ -128,6 +128,14 @@ namespace Weldania.Video.Subtitles.WinFormUI
         {
             var h = OnChanged;
             if (h != null) h(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Orders by start time, as the timeline lists sort.
+        /// </summary>
+        public int CompareTo(SubtitleInfo other)
+        {
+            return _start.CompareTo(other._start);
         }
     }
 }
