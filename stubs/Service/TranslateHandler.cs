@@ -21,7 +21,7 @@ namespace StandInService
             "yes", "是的", "no", "不", "not", "不", "this", "这", "that", "那", "what", "什么", "where", "哪里", "one", "一",
             "two", "二", "three", "三", "four", "四", "five", "五", "love", "爱", "go", "去", "come", "来", "see", "看",
             "open", "打开", "door", "门", "please", "请", "friend", "朋友", "time", "时间", "today", "今天", "very", "很",
-            "much", "多", "test", "测试", "and", "和", "the", "", "a", "一个",
+            "much", "多", "test", "测试", "and", "和", "gun", "枪", "drop", "放下", "end", "结束",
         };
 
         public override IEnumerable<string> Urls

@@ -44,6 +44,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 // The player edition: the player under the top bar with the basic menus.
                 ClientSize = new Size(1280, 760);
                 var player = new UCComboPlayer { Dock = DockStyle.Fill };
+                // Program starts the editor edition, so the language menu's host is set here.
+                Program.MainUI = this;
+                FormClosed += (s, e) => player.CloseVideo(true);
                 TAction openFile = () => FormHelper.OpenFile(this, path => PlayVideo(player, path, false), Setting.VideoFileFilter);
                 player.BindEvent(openFile, () => PlayVideo(player, player.GetUrl(), true));
                 player.OnStatusMsgChange = msg => FormClassHelper.InvokeAction(this, () => _lbStatus.Text = msg);

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Weldania.Utils;
@@ -35,7 +36,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
         }
 
         /// <summary>
-        /// Shows the box at the right edge of the owner, or hides it when shown.
+        /// Shows the box beside the owner (over its right edge when the screen ends there), or
+        /// hides it when shown.
         /// </summary>
         public void Toggle()
         {
@@ -44,7 +46,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 Hide();
                 return;
             }
-            Location = new Point(Owner.Right - Width, Owner.Top + 40);
+            Location = new Point(Math.Min(Owner.Right, Screen.FromControl(Owner).WorkingArea.Right - Width), Owner.Top + 40);
             Show();
         }
     }

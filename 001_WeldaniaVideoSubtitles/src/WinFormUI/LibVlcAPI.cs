@@ -28,8 +28,19 @@ namespace Weldania.Video.Subtitles.WinFormUI
             return Marshal.PtrToStringAnsi(get_version());
         }
 
-        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
-        public static extern IntPtr libvlc_media_new_path(IntPtr instance, string path);
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, EntryPoint = "libvlc_media_new_path")]
+        private static extern IntPtr media_new_path(IntPtr instance, string path);
+
+        [DllImport(Lib, CallingConvention = CallingConvention.Cdecl, EntryPoint = "libvlc_media_new_location")]
+        private static extern IntPtr media_new_location(IntPtr instance, string mrl);
+
+        /// <summary>
+        /// The player passes online videos (http://...) here too: libvlc 3 takes those as locations.
+        /// </summary>
+        public static IntPtr libvlc_media_new_path(IntPtr instance, string path)
+        {
+            return path.Contains("://") ? media_new_location(instance, path) : media_new_path(instance, path);
+        }
 
         [DllImport(Lib, CallingConvention = CallingConvention.Cdecl)]
         public static extern void libvlc_media_release(IntPtr media);

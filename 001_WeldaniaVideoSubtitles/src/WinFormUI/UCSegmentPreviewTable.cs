@@ -205,8 +205,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
                     // either boundary is left out.
                     if (seg.Start <= sub.Start && seg.End >= sub.End)
                     {
-                        var left = sub[pData.LangFrom].Value;
-                        var right = sub[pData.LangTo].Value;
+                        var left = sub[pData.LangFrom] == null ? null : sub[pData.LangFrom].Value;
+                        var right = sub[pData.LangTo] == null ? null : sub[pData.LangTo].Value;
                         var tstr = string.Format("[{0}-{1}]",
                             CommonHelper.FormatTimeToMiniSeconds(sub.Start),
                             CommonHelper.FormatTimeToMiniSeconds(sub.End));

@@ -377,6 +377,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 OnStoreTeamWork = new System.Action<TeamVideoData>(this.OnStoreTeamWork),
                 OnDeleteTeamWork = new System.Action<TeamVideoData>(this.OnDeleteTeamWork),
                 OnEditTeamWork = new System.Action<TeamVideoData>(this.OnEditTeamWork),
+                OnReviewTeamWork = v => this.OnTaskClick(new TeamWorkRow { TeamWork = v.ToMessage() }, TeamWorkActionType.Review),
                 VData = vData
             };
             workspace.ShowDialog();

@@ -14,9 +14,27 @@ namespace Weldania.Image
             return CloneInto(new ImageRgb24(Width, Height));
         }
 
+        /// <summary>
+        /// A 32-bit bitmap: libgdiplus loses a double-buffered paint that draws a 24-bit one.
+        /// </summary>
         public Bitmap ToBitmap()
         {
-            return ToBitmap(PixelFormat.Format24bppRgb);
+            var bmp = new Bitmap(Width, Height, PixelFormat.Format32bppRgb);
+            var data = bmp.LockBits(Rect, ImageLockMode.WriteOnly, PixelFormat.Format32bppRgb);
+            for (int y = 0; y < Height; y++)
+            {
+                Rgb24* src = Start + y * Width;
+                Argb32* dst = (Argb32*)((byte*)data.Scan0 + y * data.Stride);
+                for (int x = 0; x < Width; x++)
+                {
+                    dst[x].Blue = src[x].Blue;
+                    dst[x].Green = src[x].Green;
+                    dst[x].Red = src[x].Red;
+                    dst[x].Alpha = 255;
+                }
+            }
+            bmp.UnlockBits(data);
+            return bmp;
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls
         {
             BackColor = Color.White;
             var btnSend = new Button { Text = "发送", Dock = DockStyle.Right, Width = 60 };
-            var bottom = new Panel { Dock = DockStyle.Bottom, Height = 24 };
+            var bottom = new Panel { Dock = DockStyle.Bottom, Height = 30 };
             bottom.Controls.Add(_tbMsg);
             bottom.Controls.Add(btnSend);
             Controls.Add(_lbSent);

@@ -23,8 +23,8 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls
             BackColor = Color.White;
             _cbType.Items.AddRange(new object[] { "信息", "地图", "链接", "购买" });
             _cbType.SelectedIndex = 0;
-            var btnAdd = new Button { Text = "添加", Dock = DockStyle.Top };
-            var btnDelete = new Button { Text = "删除", Dock = DockStyle.Bottom };
+            var btnAdd = new Button { Text = "添加", Dock = DockStyle.Top, Height = 30 };
+            var btnDelete = new Button { Text = "删除", Dock = DockStyle.Bottom, Height = 30 };
             btnAdd.Click += (s, e) => AddLink();
             btnDelete.Click += (s, e) => DeleteLink();
             Controls.Add(_lbLinks);

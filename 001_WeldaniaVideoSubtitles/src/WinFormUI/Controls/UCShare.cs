@@ -13,7 +13,7 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls
         public UCShare()
         {
             BackColor = Color.White;
-            var btnCopy = new Button { Text = "复制", Dock = DockStyle.Bottom };
+            var btnCopy = new Button { Text = "复制", Dock = DockStyle.Bottom, Height = 30 };
             btnCopy.Click += (s, e) => Clipboard.SetText(_tbText.Text);
             Controls.Add(_tbText);
             Controls.Add(btnCopy);
