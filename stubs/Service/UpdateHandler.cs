@@ -10,15 +10,15 @@ namespace StandInService
     public class UpdateHandler : Handler
     {
         const string Settings =
-            "[SPEECHRECOG]:ZYZD[END]\n[SPEECHRECOG_PLAYER]:ZYZD[END]\n[OCR]:ZYWT[END]\n[TRANSLATE]:ZYZD[END]\n" +
-            "[MSG]:This is the stand-in service on this computer (stubs/Service): remote settings, account, video list and usage log are kept in its state folder.[END]\n" +
-            "[SUBAPI]:http://video.service.example:83/api-sub.ashx[END]\n" +
-            "[GETPWD]:http://www.account.example/service.html?SERVERID=810043&language=zh[END]\n" +
-            "[SIGNUP]:https://cat.account.example/ucenter/regist?locale=zh[END]\n" +
-            "[LOG]:http://stat.subtitles.example/log.ashx[END]\n" +
-            "[ZYSPEECH]:http://video.service.example:83/SpeakRecog.ashx[END]\n" +
-            "[ZYOCR]:http://video.service.example:83/recog.ashx[END]\n" +
-            "[VIDEOLINK]:http://videolinks.subtitles.example:5000/api/[END]\n";
+            "[SPEECHRECOG]:ZYZD[END][SPEECHRECOG_PLAYER]:ZYZD[END][OCR]:ZYWT[END][TRANSLATE]:ZYZD[END]" +
+            "[MSG]:This is the stand-in service on this computer (stubs/Service): remote settings, account, video list and usage log are kept in its state folder.[END]" +
+            "[SUBAPI]:http://video.service.example:83/api-sub.ashx[END]" +
+            "[GETPWD]:http://www.account.example/service.html?SERVERID=810043&language=zh[END]" +
+            "[SIGNUP]:https://cat.account.example/ucenter/regist?locale=zh[END]" +
+            "[LOG]:http://stat.subtitles.example/log.ashx[END]" +
+            "[ZYSPEECH]:http://video.service.example:83/SpeakRecog.ashx[END]" +
+            "[ZYOCR]:http://video.service.example:83/recog.ashx[END]" +
+            "[VIDEOLINK]:http://videolinks.subtitles.example:5000/api/[END]";
 
         public override IEnumerable<string> Urls
         {

@@ -25,5 +25,13 @@ namespace Weldania.Video.Subtitles.WinFormUI
         {
             File.WriteAllText(FileName, account + "|" + pwd);
         }
+
+        /// <summary>
+        /// Dropped when the user signs in with automatic sign-in unticked.
+        /// </summary>
+        public static void Clear()
+        {
+            File.Delete(FileName);
+        }
     }
 }

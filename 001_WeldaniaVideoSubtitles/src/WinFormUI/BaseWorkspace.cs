@@ -79,7 +79,6 @@ namespace Weldania.Video.Subtitles.WinFormUI
                                 return _paused;
                             case VlcPlayerState.Opening:
                             case VlcPlayerState.Playing:
-                            case VlcPlayerState.Paused:
                                 return false;
                             default:
                                 return true;

@@ -64,6 +64,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 _topCmdList.OnRecogSetting = Menu(_topCmdList, () => Popup(new FrmEngineSetting()));
                 _topCmdList.OnUploadAutoSubtitle = Menu(_topCmdList, () => UploadAutoSubtitles(player.VideoData));
                 _topCmdList.Init(false);
+                _userCmdList.OnShowMyInfo = Menu(_userCmdList, AccountCommands.ShowMyInfo);
                 _userCmdList.OnShowMsgs = Menu(_userCmdList, ShowMessages);
                 _userCmdList.OnSignOut = Menu(_userCmdList, SignOut);
                 _userCmdList.Init(false);
@@ -119,6 +120,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             _topCmdList.OnSaveAudioHashFeatures = Menu(_topCmdList, _workspace.SaveAudioHashFeatures);
             _topCmdList.OnSensitivePartDetect = Menu(_topCmdList, _workspace.DetectSensitivePart);
             _topCmdList.Init(true);
+            _userCmdList.OnShowMyInfo = Menu(_userCmdList, AccountCommands.ShowMyInfo);
             _userCmdList.OnShowMsgs = Menu(_userCmdList, ShowMessages);
             _userCmdList.OnSignOut = Menu(_userCmdList, SignOut);
             _userCmdList.OnShowTasks = Menu(_userCmdList, ShowTasks);
@@ -147,6 +149,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
         {
             base.OnShown(e);
             if (_workspace != null && !string.IsNullOrEmpty(DefaultVideoPath)) OpenFile(DefaultVideoPath);
+            AccountCommands.Start();
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)
