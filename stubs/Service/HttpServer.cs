@@ -168,7 +168,7 @@ namespace StandInService
         static void Write(NetworkStream stream, Reply reply)
         {
             byte[] body = reply.Body ?? new byte[0];
-            string head = string.Format("HTTP/1.1 {0} {1}\r\nContent-Type: {2}\r\nContent-Length: {3}\r\nConnection: close\r\n\r\n",
+            string head = string.Format("HTTP/1.1 {0} {1}\r\nContent-Type: {2}\r\nContent-Length: {3}\r\nConnection: close\r\nProxy-Connection: close\r\n\r\n",
                 reply.Status, reply.Status == 200 ? "OK" : "Error", reply.ContentType, body.Length);
             byte[] bhead = Encoding.ASCII.GetBytes(head);
             stream.Write(bhead, 0, bhead.Length);

@@ -129,8 +129,10 @@ namespace WeldaniaVideoSubtitles.Tests
                 using (var media = new MediaFile(ClipPath.Value))
                 {
                     var wave = VideoHelper.PrepareSoundData(media, "media-test", string.Empty);
-                    Assert.True(wave.Skip(10).Take(10).All(v => v > 200));
-                    Assert.True(wave.Skip(22).Take(10).All(v => v == 0));
+                    // 100 points a second, the rate UCSoundDisplay draws by.
+                    Assert.InRange(wave.Length, 800, 900);
+                    Assert.True(wave.Skip(105).Take(90).All(v => v > 200));
+                    Assert.True(wave.Skip(220).Take(100).All(v => v == 0));
                     Assert.Equal(wave, VideoHelper.TryLoadSoundSpectrum("media-test"));
                 }
             });

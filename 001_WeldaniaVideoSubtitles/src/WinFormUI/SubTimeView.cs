@@ -214,6 +214,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
         public override void Update()
         {
             base.Update();
+            // Create runs before the row gives this view its width.
+            _btnAdd.X = _btnSub.X = Width + 10;
         }
 
         public void UpdateInnerState()

@@ -80,7 +80,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
         /// <summary>
         /// mode is two flags, raw then translated: "10" gives the raw text, "01" the translation
-        /// and "11" both, one per line, leaving out an empty one.
+        /// and "11" both, one per line, leaving out an empty one; "" when there is none.
         /// </summary>
         public string GetText(string mode)
         {
@@ -88,7 +88,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             bool trans = mode != null && mode.Length > 1 && mode[1] == '1';
             string a = raw ? _textRaw : null;
             string b = trans ? _textTranslated : null;
-            if (string.IsNullOrEmpty(a)) return b;
+            if (string.IsNullOrEmpty(a)) return b ?? "";
             if (string.IsNullOrEmpty(b)) return a;
             return a + "\n" + b;
         }

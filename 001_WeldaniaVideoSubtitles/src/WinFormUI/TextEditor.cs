@@ -256,15 +256,16 @@ namespace Weldania.Video.Subtitles.WinFormUI
         private void _tbBox_TextChanged(object sender, EventArgs e)
         {
             // Rebuilds the whole content so that the colouring is redone, then puts the caret back
-            // at its old position. Clearing the box and appending raise TextChanged again, and
-            // that nested pass runs the same rebuild.
+            // at its old position. The rebuild's own changes are not handled again.
             var rtb = sender as RichTextBox;
             var index = rtb.SelectionStart;
             if (rtb != null)
             {
                 var text = rtb.Text;
+                rtb.TextChanged -= _tbBox_TextChanged;
                 rtb.Text = "";
                 IniTextBox(rtb, text, 0, text?.Length);
+                rtb.TextChanged += _tbBox_TextChanged;
             }
             rtb.SelectionStart = index;
         }

@@ -128,9 +128,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
         {
             if(Player == null || Player.Samples==null)return;
 
-            if(Player.Subtitles==null || Player.Subtitles.Count==0)
+            // A subtitle being tapped in is kept, or the first one of a timeline could never be added.
+            if((Player.Subtitles==null || Player.Subtitles.Count==0) && _tmp == null)
             {
-                // With no subtitles, the pending subtitle is dropped too.
                 base.Clear();
                 Clear();
             }
@@ -587,7 +587,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 Player.Pause();
 
                 // The neighbour is looked up before merging so its band can be removed too. The
-                // next UpdateSubtitles adds a band for whatever remains visible.
+                // UpdateDisplay below adds a band for whatever remains visible.
                 SubtitleInfo pre = Player.Subtitles.GetPreSubtitle(sub);
                 if (pre == null) return;
                 Player.Subtitles.LeftMerge(sub);
@@ -604,6 +604,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 }
 
                 AccountSession.Instance.Save(false);
+                UpdateDisplay();
             }
         }
 
@@ -631,6 +632,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 }
 
                 AccountSession.Instance.Save(false);
+                UpdateDisplay();
             }
         }
 

@@ -150,7 +150,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
         protected override void OnMouseDown(Weldania.Controls.MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            if (e.Button != Weldania.Controls.MouseButtons.Left)
+            // A press that has just added this band on the waveform is the sound display's drag.
+            if (e.Button != Weldania.Controls.MouseButtons.Left || (SoundBox != null && SoundBox.Dragging))
                 return;
             _movingDirection = GetMovingDirection(e.X, e.Y);
             if (_movingDirection == Direction.None)

@@ -417,7 +417,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
         }
 
         /// <summary>
-        /// Picks the converter by bits per sample; other sizes leave samples and pcm unchanged.
+        /// Picks the converter by bits per sample, at 100 overview points a second (the rate
+        /// UCSoundDisplay draws by); other sizes leave samples and pcm unchanged.
         /// </summary>
         private static void TakePcmAndSamples(int sampleRate, int sampleSize,
             int channels, List<float> samples, List<Int16> pcm, byte[] data)
@@ -426,19 +427,19 @@ namespace Weldania.Video.Subtitles.WinFormUI
             {
                 case 8:
                     new AudioSampleingU8().TakePcmAndSamples(data, samples, pcm,
-                        sampleRate, sampleSize, channels);
+                        sampleRate, sampleSize, channels, 100);
                     break;
                 case 16:
                     new AudioSampleingInt16().TakePcmAndSamples(data, samples, pcm,
-                        sampleRate, sampleSize, channels);
+                        sampleRate, sampleSize, channels, 100);
                     break;
                 case 24:
                     new AudioSampleingInt24().TakePcmAndSamples(data, samples, pcm,
-                        sampleRate, sampleSize, channels);
+                        sampleRate, sampleSize, channels, 100);
                     break;
                 case 32:
                     new AudioSampleingInt32().TakePcmAndSamples(data, samples, pcm,
-                        sampleRate, sampleSize, channels);
+                        sampleRate, sampleSize, channels, 100);
                     break;
             }
         }

@@ -68,6 +68,8 @@ namespace Weldania.Media.IO
                 if (!_process.HasExited) _process.Kill();
             }
             catch (InvalidOperationException) { }
+            // It can exit between the check and the kill; Mono then throws this.
+            catch (System.ComponentModel.Win32Exception) { }
             _process.Dispose();
             _process = null;
             _pipe = null;
