@@ -289,18 +289,17 @@ namespace WeldaniaVideoSubtitles.Tests
             try
             {
                 _ws.SeekAndPlay(3);
-                Ui.Pump(300);
-                Part<UCVideoPlayer>("box").Focus();
+                Assert.True(Ui.WaitFor(() => !_ws.Paused && _ws.Current > 3.1, 3000));
+                var box = Part<UCVideoPlayer>("box");
                 var down = Message.Create(IntPtr.Zero, 0x100, (IntPtr)Keys.Space, IntPtr.Zero);
                 var up = Message.Create(IntPtr.Zero, 0x101, (IntPtr)Keys.Space, IntPtr.Zero);
                 double start = _ws.Current;
-                Assert.True(_fx.Main.PreFilterMessage(ref down));
-                _fx.Main.PreFilterMessage(ref up);
-                var snd = Part<UCSoundDisplay>("cvsSound");
+                box.Focus();
+                Assert.True(_fx.Main.PreFilterMessage(ref down) & _fx.Main.PreFilterMessage(ref up));
                 Ui.Pump(1000);
                 double end = _ws.Current;
-                _fx.Main.PreFilterMessage(ref down);
-                _fx.Main.PreFilterMessage(ref up);
+                box.Focus();
+                Assert.True(_fx.Main.PreFilterMessage(ref down) & _fx.Main.PreFilterMessage(ref up));
                 _ws.Pause();
 
                 var sub = Assert.Single(Enumerable.Range(0, _ws.Subtitles.Count).Select(i => _ws.Subtitles[i]));

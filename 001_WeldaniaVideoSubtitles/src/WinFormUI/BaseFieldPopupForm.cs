@@ -12,7 +12,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
     public class BaseFieldPopupForm : BaseSizeablePopupForm
     {
         int _y;
-        protected Button btnOk = new Button { Text = SR.ConfirmSR, Size = new Size(80, 28), FlatStyle = FlatStyle.Flat };
+        protected Button btnOk = new Button { Text = SR.SubmitSR, Size = new Size(80, 28), FlatStyle = FlatStyle.Flat };
         protected Button btnCancel = new Button { Text = SR.CancelSR, Size = new Size(80, 28), FlatStyle = FlatStyle.Flat, DialogResult = DialogResult.Cancel };
 
         public BaseFieldPopupForm()

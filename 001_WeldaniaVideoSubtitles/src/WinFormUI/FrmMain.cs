@@ -103,7 +103,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             _mainBar.OnRecogMediaHeadAndTail = item => AutoRecog(SubtitleRecogMode.Image);
             _mainBar.OnImport = item => ImportSubtitles(null);
             _mainBar.OnAutoTranslate = item => AutoTranslate();
-            _mainBar.OnExportText = item => ExportHelper.Export(_workspace.Subtitles, "11", _workspace.TotalTime, _workspace.FrameWidth, _workspace.FrameHeight);
+            _mainBar.OnExportText = item => ExportHelper.Export(_workspace.Subtitles, _workspace.ExportMode, _workspace.TotalTime, _workspace.FrameWidth, _workspace.FrameHeight);
             _mainBar.OnSave = item => Save();
             _mainBar.OnShowGroupCmdList = list =>
             {

@@ -221,8 +221,12 @@ namespace Weldania.Video.Subtitles.WinFormUI
                         _tbBox.BackColor = this.BackColor;
 
 
+                    // Setting the colour repaints every word in it, so the sensitive words are coloured again.
                     if (_tbBox.ForeColor != ForeColor)
+                    {
                         _tbBox.ForeColor = ForeColor;
+                        _tbBox_TextChanged(_tbBox, EventArgs.Empty);
+                    }
 
                     // Follows the editor when the list scrolls or the layout changes; bounds are
                     // set only when they differ.

@@ -16,6 +16,11 @@ namespace Weldania.Video.Subtitles.WinFormUI {
 
     public partial class UCWorkspace : BaseWorkspace {
         public AccountSession Session { get; set; }
+
+        /// <summary>
+        /// What the export writes: both languages while the table shows the translation, else the original.
+        /// </summary>
+        internal string ExportMode { get { return tableHeader.IsTranslateMode ? "11" : "10"; } }
         /// <summary>
         /// One instance is shared with EditorTable and its change events. The code here clears and
         /// refills it instead of reassigning it.

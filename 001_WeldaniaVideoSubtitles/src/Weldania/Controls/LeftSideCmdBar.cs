@@ -108,7 +108,7 @@ namespace Weldania.Controls
     /// </summary>
     public class LeftSideCmdBar : WinStage
     {
-        const int GroupHeight = 70;
+        const int GroupHeight = 60;
 
         public void Add(CmdGroup[] groups)
         {
