@@ -1,7 +1,8 @@
 // Stands in for the network between the program and its servers: the HTTP proxy that http_proxy names.
 // Requests come in absolute form ("GET http://host:port/path?query HTTP/1.1"), which Mono's
 // HttpListener refuses (400), so this reads HTTP/1.1 off a TcpListener itself. Each request is
-// answered by the Handler registered for its host and path; CONNECT (https) is refused.
+// answered by the Handler registered for its host and path, or passed on when it is for a server on this
+// machine that nothing here stands in for; CONNECT (https) is refused.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -99,6 +100,12 @@ namespace StandInService
                     else
                     {
                         Handler handler = Find(req.Url);
+                        if (handler == null && req.Url.IsLoopback)
+                        {
+                            Relay(stream, req);
+                            Console.WriteLine("{0} {1} {2} -> relayed", DateTime.Now.ToString("HH:mm:ss"), req.Method, req.Target);
+                            return;
+                        }
                         reply = handler == null ? Reply.Text("no stand-in for " + req.Url, 404) : handler.Answer(req);
                     }
                     Write(stream, reply);
@@ -115,6 +122,30 @@ namespace StandInService
                     {
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// A request for a server on this machine that nothing here stands in for (a video served
+        /// locally, say) is passed on to it, as a proxy does, and its answer streamed back.
+        /// </summary>
+        static void Relay(NetworkStream stream, Request req)
+        {
+            using (TcpClient remote = new TcpClient(req.Url.Host, req.Url.Port))
+            using (NetworkStream rs = remote.GetStream())
+            {
+                StringBuilder sb = new StringBuilder(req.Method + " " + req.Url.PathAndQuery + " HTTP/1.1\r\n");
+                foreach (string h in req.Headers.AllKeys)
+                {
+                    if (!h.StartsWith("Proxy-", StringComparison.OrdinalIgnoreCase) && !h.Equals("Connection", StringComparison.OrdinalIgnoreCase)
+                        && !h.Equals("Expect", StringComparison.OrdinalIgnoreCase))
+                        sb.Append(h).Append(": ").Append(req.Headers[h]).Append("\r\n");
+                }
+                sb.Append("Connection: close\r\n\r\n");
+                byte[] head = Encoding.ASCII.GetBytes(sb.ToString());
+                rs.Write(head, 0, head.Length);
+                rs.Write(req.Body, 0, req.Body.Length);
+                rs.CopyTo(stream);
             }
         }
 
