@@ -99,7 +99,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
         protected override void OnMouseDown(Weldania.Controls.MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            if (e.Button != Weldania.Controls.MouseButtons.Left)
+            // A band the sound box has just put under a press that starts a new segment leaves it to the box.
+            if (e.Button != Weldania.Controls.MouseButtons.Left || (SoundBox != null && SoundBox.Dragging))
                 return;
             _movingDirection = GetMovingDirection(e.X, e.Y);
             if (_movingDirection == Direction.None)

@@ -210,12 +210,10 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
         private void OnGlobalMouseMove(Point cur)
         {
-            System.Console.Error.WriteLine("DBGV10a " + MouseEditable + _dragging + (_tmp != null) + (insertLimit != null));
             if (!MouseEditable) return;
 
             if (!(_dragging && _tmp != null) || insertLimit == null) return;
 
-            System.Console.Error.WriteLine("DBGV10 " + cur + " " + PointToClient(cur) + " " + PointToScreen(Point.Empty) + " " + System.Windows.Forms.Control.MousePosition + " " + FindForm().Location);
             cur = PointToClient(cur);
             double time = UpdateBandWidth(_tmp, cur.X, insertLimit);
 
