@@ -64,19 +64,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 _topCmdList.OnRecogSetting = Menu(_topCmdList, () => Popup(new FrmEngineSetting()));
                 _topCmdList.OnUploadAutoSubtitle = Menu(_topCmdList, () => UploadAutoSubtitles(player.VideoData));
                 _topCmdList.Init(false);
-                _userCmdList.OnShowMyInfo = Menu(_userCmdList, AccountCommands.ShowMyInfo);
-                _userCmdList.OnShowMsgs = Menu(_userCmdList, ShowMessages);
-                _userCmdList.OnSignOut = Menu(_userCmdList, SignOut);
-                _userCmdList.Init(false);
-                _topBar.BackColor = Setting.ThemeColor;
-                _topBar.Controls.Add(_lbStatus);
-                _topBar.Controls.Add(_menuButtons);
-                AddMenuButton(SR.PersonalCenterSR, _userCmdList);
-                AddMenuButton(SR.SetSR, _topCmdList);
-                Controls.Add(player);
-                Controls.Add(_topBar);
-                Controls.Add(_topCmdList);
-                Controls.Add(_userCmdList);
+                AddBars(false, player);
                 return;
             }
 
@@ -120,22 +108,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
             _topCmdList.OnSaveAudioHashFeatures = Menu(_topCmdList, _workspace.SaveAudioHashFeatures);
             _topCmdList.OnSensitivePartDetect = Menu(_topCmdList, _workspace.DetectSensitivePart);
             _topCmdList.Init(true);
-            _userCmdList.OnShowMyInfo = Menu(_userCmdList, AccountCommands.ShowMyInfo);
-            _userCmdList.OnShowMsgs = Menu(_userCmdList, ShowMessages);
-            _userCmdList.OnSignOut = Menu(_userCmdList, SignOut);
             _userCmdList.OnShowTasks = Menu(_userCmdList, ShowTasks);
-            _userCmdList.Init(true);
-
-            _topBar.BackColor = Setting.ThemeColor;
-            _topBar.Controls.Add(_lbStatus);
-            _topBar.Controls.Add(_menuButtons);
-            AddMenuButton(SR.PersonalCenterSR, _userCmdList);
-            AddMenuButton(SR.SetSR, _topCmdList);
-            Controls.Add(box);
-            Controls.Add(_mainBar);
-            Controls.Add(_topBar);
-            Controls.Add(_topCmdList);
-            Controls.Add(_userCmdList);
+            AddBars(true, box, _mainBar);
 
             ElevatedDragDropManager.Instance.EnableDragDrop(this);
             ElevatedDragDropManager.Instance.ElevatedDragDrop += (s, e) =>
@@ -179,6 +153,27 @@ namespace Weldania.Video.Subtitles.WinFormUI
         /// <summary>
         /// A button on the right of the top bar that shows or hides the menu below it.
         /// </summary>
+        /// <summary>
+        /// The user menu (its handlers set before Init) and the top bar, the same in both editions,
+        /// added after the edition's own controls.
+        /// </summary>
+        private void AddBars(bool isProVersion, params Control[] content)
+        {
+            _userCmdList.OnShowMyInfo = Menu(_userCmdList, AccountCommands.ShowMyInfo);
+            _userCmdList.OnShowMsgs = Menu(_userCmdList, ShowMessages);
+            _userCmdList.OnSignOut = Menu(_userCmdList, SignOut);
+            _userCmdList.Init(isProVersion);
+            _topBar.BackColor = Setting.ThemeColor;
+            _topBar.Controls.Add(_lbStatus);
+            _topBar.Controls.Add(_menuButtons);
+            AddMenuButton(SR.PersonalCenterSR, _userCmdList);
+            AddMenuButton(SR.SetSR, _topCmdList);
+            Controls.AddRange(content);
+            Controls.Add(_topBar);
+            Controls.Add(_topCmdList);
+            Controls.Add(_userCmdList);
+        }
+
         private void AddMenuButton(string text, UCBaseCmdList menu)
         {
             var btn = new Label { Text = text, AutoSize = true, ForeColor = Color.White, Cursor = Cursors.Hand, Margin = new Padding(10, 0, 10, 0) };
