@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading;
+using Weldania.Controls;
 using Weldania.Video.Subtitles.Serialize;
 using Weldania.Video.Subtitles.WinFormUI;
 using Weldania.Video.Subtitles.WinFormUI.Controls.Widgets;
@@ -50,6 +52,24 @@ namespace WeldaniaVideoSubtitles.Tests
 
             Assert.True(VideoMarkSession.Instance.Delete(hash, link.Data.Id, link.Data.Account));
             Assert.Empty(VideoMarkSession.Instance.LoadVideoLinksFromWeb(hash));
+        }
+
+        [Fact]
+        public void VideoLink_ClickOpensItsAddressInTheBrowser()
+        {
+            string opened = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            File.WriteAllText(opened + ".sh", "echo \"$1\" > " + opened + ".tmp && mv " + opened + ".tmp " + opened + "\n");
+            Environment.SetEnvironmentVariable("BROWSER", "sh " + opened + ".sh");
+            try
+            {
+                new OutLinkVideoLink { Url = "http://www.example.com/a?b=1&c=2#d" }.RaiseMouse(MouseKind.Click, new MouseEventArgs());
+                for (int i = 0; i < 100 && !File.Exists(opened); i++) Thread.Sleep(100);
+                Assert.Equal("http://www.example.com/a?b=1&c=2#d", File.ReadAllText(opened).Trim());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("BROWSER", null);
+            }
         }
 
         [Fact]

@@ -111,7 +111,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             if (Uri.TryCreate(item.Url, UriKind.Absolute, out uri)
                 && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
             {
-                Process.Start(uri.AbsoluteUri);
+                ClassHelper.OpenUrl(uri.AbsoluteUri);
             }
         }
 

@@ -39,5 +39,17 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
             return pos.X >= 0 && pos.Y >= 0 && pos.X <= c.Width && pos.Y <= c.Height;
         }
+
+        /// <summary>
+        /// Opens url with the system's default handler. Mono's shell execute can't start a URL on
+        /// Linux, so there xdg-open is run with it.
+        /// </summary>
+        public static void OpenUrl(string url)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                System.Diagnostics.Process.Start("xdg-open", "\"" + url + "\"");
+            else
+                System.Diagnostics.Process.Start(url);
+        }
     }
 }

@@ -75,7 +75,7 @@ namespace Weldania.Video.Subtitles.WinFormUI {
 			// Opens the URL through the shell, so the default handler for that URL runs; the base
 			// click handling happens first.
 			if ( !string.IsNullOrEmpty(Url) )
-				Process.Start(Url);
+				ClassHelper.OpenUrl(Url);
 		}
 
 		public override void Draw( Graphics g ) {

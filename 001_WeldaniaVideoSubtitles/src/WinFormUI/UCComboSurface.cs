@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
 using System.Net;
 using System.Threading;
@@ -287,7 +286,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             Uri uri;
             string url = ((AdView)view).Ad.Url;
             if (Uri.TryCreate(url, UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
-                Process.Start(uri.AbsoluteUri);
+                ClassHelper.OpenUrl(uri.AbsoluteUri);
         }
 
         class AdView : ImageView

@@ -118,7 +118,7 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls.Widgets
                 && Uri.TryCreate(Url, UriKind.Absolute, out uri)
                 && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
             {
-                System.Diagnostics.Process.Start(uri.AbsoluteUri);
+                ClassHelper.OpenUrl(uri.AbsoluteUri);
             }
         }
 
