@@ -6,61 +6,34 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls
 {
     /// <summary>
     /// Start or end time of one subtitle in the row editor. A typed time is kept at least 0.01 s
-    /// away from the other edge, saved, shown as stored and passed to OnChanged.
+    /// away from the other edge and saved.
     /// </summary>
-    public class UCTimeEditor : UserControl
+    public class UCTimeEditor : BaseTimeEditor
     {
-        TextBox _tb = new TextBox { BorderStyle = BorderStyle.None, Font = new Font("Microsoft YaHei", 9f), TextAlign = HorizontalAlignment.Center };
-        double _time;
-        bool _selected;
-
         public SubtitleInfo Subtitle { get; set; }
-        public bool IsStart { get; set; }
-        public Action<double> OnChanged { get; set; }
-        public Action OnActive { get; set; }
 
-        public UCTimeEditor()
+        protected override bool CanCommit
         {
-            _tb.SetBounds(2, 3, Width - 4, Height - 4);
-            _tb.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
-            _tb.GotFocus += (s, e) => { if (OnActive != null) OnActive(); };
-            _tb.Leave += (s, e) => Commit();
-            _tb.KeyDown += (s, e) => { if (e.KeyCode == Keys.Return) { e.SuppressKeyPress = true; Commit(); } };
-            Controls.Add(_tb);
+            get { return Subtitle != null; }
         }
 
-        public double Time
+        protected override double StoredTime
         {
-            get { return _time; }
-            set { _time = value; _tb.Text = CommonHelper.FormatTimeToMiniSeconds(value); }
+            get { return IsStart ? Subtitle.Start : Subtitle.End; }
         }
 
-        public bool Selected
+        protected override void Apply(double time)
         {
-            get { return _selected; }
-            set { _selected = value; _tb.BackColor = BackColor = value ? Color.FromArgb(230, 240, 250) : Color.White; }
+            var set = AccountSession.Instance.Player.Subtitles;
+            if (IsStart) set.AdjustTimeChecked(Subtitle, Math.Min(time, Subtitle.End - 0.01), double.MinValue);
+            else set.AdjustTimeChecked(Subtitle, double.MinValue, Math.Max(time, Subtitle.Start + 0.01));
+            AccountSession.Instance.Save(false);
         }
 
-        void Commit()
-        {
-            if (Subtitle == null) return;
-            double time = CommonHelper.ParseTime(_tb.Text);
-            if (time != _time)
-            {
-                var set = AccountSession.Instance.Player.Subtitles;
-                if (IsStart) set.AdjustTimeChecked(Subtitle, Math.Min(time, Subtitle.End - 0.01), double.MinValue);
-                else set.AdjustTimeChecked(Subtitle, double.MinValue, Math.Max(time, Subtitle.Start + 0.01));
-                AccountSession.Instance.Save(false);
-            }
-            Time = IsStart ? Subtitle.Start : Subtitle.End;
-            if (OnChanged != null) OnChanged(Time);
-        }
-
-        public void Clear()
+        public override void Clear()
         {
             Subtitle = null;
-            OnChanged = null;
-            OnActive = null;
+            base.Clear();
         }
     }
 
