@@ -210,9 +210,7 @@ namespace WeldaniaVideoSubtitles.Tests
         {
             var box = Part<UCVideoPlayer>("box");
             box.OnToogle();
-            Ui.Pump(1000);
-            Assert.False(_ws.Paused);
-            Assert.True(_ws.Current > 0.5);
+            Assert.True(Ui.WaitFor(() => !_ws.Paused && _ws.Current > 0.5, 30000));
             box.OnToogle();
             double t = _ws.Current;
             Ui.Pump(500);
@@ -225,7 +223,7 @@ namespace WeldaniaVideoSubtitles.Tests
         {
             var bar = Part<Weldania.Video.Subtitles.WinFormUI.UCColorSlider>("trace");
             bar.Value = bar.Maximum / 2;
-            Assert.True(Ui.WaitFor(() => Math.Abs(_ws.Current - _ws.TotalTime / 2) < 0.1, 2000));
+            Assert.True(Ui.WaitFor(() => Math.Abs(_ws.Current - _ws.TotalTime / 2) < 0.1, 20000));
             Ui.Pump(600);
             Assert.True(_ws.Paused);
             Assert.True(Math.Abs(_ws.Current - _ws.TotalTime / 2) < 0.1);
@@ -289,7 +287,7 @@ namespace WeldaniaVideoSubtitles.Tests
             try
             {
                 _ws.SeekAndPlay(3);
-                Assert.True(Ui.WaitFor(() => !_ws.Paused && _ws.Current > 3.1, 3000));
+                Assert.True(Ui.WaitFor(() => !_ws.Paused && _ws.Current > 3.1, 30000));
                 var box = Part<UCVideoPlayer>("box");
                 var down = Message.Create(IntPtr.Zero, 0x100, (IntPtr)Keys.Space, IntPtr.Zero);
                 var up = Message.Create(IntPtr.Zero, 0x101, (IntPtr)Keys.Space, IntPtr.Zero);

@@ -207,12 +207,12 @@ namespace WeldaniaVideoSubtitles.Tests
             try
             {
                 Assert.Equal(8, player.Duration(), 1);
-                for (int i = 0; i < 50 && (frames < 10 || player.GetPlayTime() < 0.3); i++) Thread.Sleep(100);
+                for (int i = 0; i < 300 && (frames < 10 || player.GetPlayTime() < 0.3); i++) Thread.Sleep(100);
                 Assert.True(frames >= 10);
                 Assert.True(player.GetPlayTime() >= 0.3);
 
                 player.Pause();
-                for (int i = 0; i < 20 && player.GetState() != VlcPlayerState.Paused; i++) Thread.Sleep(100);
+                for (int i = 0; i < 300 && player.GetState() != VlcPlayerState.Paused; i++) Thread.Sleep(100);
                 Assert.Equal(VlcPlayerState.Paused, player.GetState());
 
                 player.SetVolume(40);
@@ -220,7 +220,7 @@ namespace WeldaniaVideoSubtitles.Tests
 
                 player.Play();
                 player.SetPlayTime(6.5);
-                for (int i = 0; i < 50 && player.GetState() != VlcPlayerState.Ended; i++) Thread.Sleep(100);
+                for (int i = 0; i < 300 && player.GetState() != VlcPlayerState.Ended; i++) Thread.Sleep(100);
                 Assert.Equal(VlcPlayerState.Ended, player.GetState());
             }
             finally

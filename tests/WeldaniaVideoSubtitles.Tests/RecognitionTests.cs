@@ -63,8 +63,9 @@ namespace WeldaniaVideoSubtitles.Tests
                 AccountSession.Instance = new AccountSession { Video = new VideoData { LangFrom = "EN", LangTo = "CN", HasHardSub = hardSub } };
                 AccountSession.SpeechRecogEngine = speechEngine;
                 AccountSession.TranslateEngine = translateEngine;
+                string clip = ClipPath.Value;
                 Environment.CurrentDirectory = Dir;
-                using (var media = new MediaFile(ClipPath.Value))
+                using (var media = new MediaFile(clip))
                     job(media);
             }
             finally
