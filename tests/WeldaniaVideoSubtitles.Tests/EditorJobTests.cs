@@ -121,12 +121,18 @@ namespace WeldaniaVideoSubtitles.Tests
             return path;
         }
 
+        /// <summary>
+        /// The editor window on a video; a window that fails to open is closed again, as no window
+        /// may outlive its test (one left open keeps the runner from exiting).
+        /// </summary>
         public static FrmMain Open(string video)
         {
             var main = new FrmMain(false) { DefaultVideoPath = video };
             main.Show();
             var ws = (UCWorkspace)AccountSession.Instance.Player;
-            Assert.True(WaitFor(() => ws.Reader != null && Get<UCVideoPlayer>(ws, "box").Image != null, 30000));
+            bool opened = WaitFor(() => ws.Reader != null && Get<UCVideoPlayer>(ws, "box").Image != null, 30000);
+            if (!opened) Close(main);
+            Assert.True(opened);
             return main;
         }
 
@@ -460,8 +466,12 @@ namespace WeldaniaVideoSubtitles.Tests
             row.OnClick(row, SubStyleActionType.Accept);
             Assert.Equal(40, _ws.SubContext.SubStyle.FontSize);
             Assert.True(_ws.SubContext.NeedRender);
+            // A click on the style's name opens its editor.
             Ui.Answer<FrmEditSubStyle>(f => { Ui.Get<NumericUpDown>(f, "_size").Value = 30; Ui.Ok(f); });
-            row.OnClick(row, SubStyleActionType.Edit);
+            list.Refresh();
+            var name = row.LocalToGlobal(new Weldania.Image.PointD(30, 20));
+            Ui.Send(list, 0x201, (int)name.X, (int)name.Y);
+            Ui.Send(list, 0x202, (int)name.X, (int)name.Y);
             Assert.Equal(30, _ws.SubContext.SubStyle.FontSize);
             Ui.Answer(DialogResult.OK);
             row.OnClick(row, SubStyleActionType.Delete);
@@ -495,21 +505,103 @@ namespace WeldaniaVideoSubtitles.Tests
         {
             string clip = Ui.MakeClip(_dir, "a.mp4", 4), other = Ui.MakeClip(_dir, "b.mp4", 3);
             var first = Ui.Open(clip);
-            var ws = Ui.Get<UCWorkspace>(first, "_workspace");
-            ws.LoadSubtitles(new List<SubtitleInfo> { new SubtitleInfo { Start = 1, End = 2 } });
-            ws.Subtitles[0].TextRaw = "kept";
-            Ui.Get<UCMainBar>(first, "_mainBar").OnSave(null);
-            Ui.Close(first);
+            try
+            {
+                var ws = Ui.Get<UCWorkspace>(first, "_workspace");
+                ws.LoadSubtitles(new List<SubtitleInfo> { new SubtitleInfo { Start = 1, End = 2 } });
+                ws.Subtitles[0].TextRaw = "kept";
+                Ui.Get<UCMainBar>(first, "_mainBar").OnSave(null);
+            }
+            finally
+            {
+                Ui.Close(first);
+            }
 
             var second = Ui.Open(clip);
-            ws = Ui.Get<UCWorkspace>(second, "_workspace");
-            Assert.Equal(1, ws.Subtitles.Count);
-            Assert.Equal("kept", ws.Subtitles[0].TextRaw);
+            try
+            {
+                var ws = Ui.Get<UCWorkspace>(second, "_workspace");
+                Assert.Equal(1, ws.Subtitles.Count);
+                Assert.Equal("kept", ws.Subtitles[0].TextRaw);
 
-            var data = new DataObject(DataFormats.FileDrop, new[] { other });
-            Ui.Call(second, "OnDragDrop", new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
-            Assert.True(Ui.WaitFor(() => AccountSession.Instance.Video.VideoPath == other && ws.Reader != null, 20000));
-            Ui.Close(second);
+                var data = new DataObject(DataFormats.FileDrop, new[] { other });
+                Ui.Call(second, "OnDragDrop", new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+                Assert.True(Ui.WaitFor(() => AccountSession.Instance.Video.VideoPath == other && ws.Reader != null, 20000));
+            }
+            finally
+            {
+                Ui.Close(second);
+            }
+        }
+
+        [Fact]
+        public void SpeechRecognitionRunTwiceFillsTheLinesAgain()
+        {
+            var main = Ui.Open(RecognitionTests.ClipPath.Value);
+            try
+            {
+                var ws = Ui.Get<UCWorkspace>(main, "_workspace");
+                AccountSession.Instance.Video.LangFrom = "EN";
+                ws.LoadSubtitles(new List<SubtitleInfo> { new SubtitleInfo { Start = 1, End = 3.3, TextTranslated = "t0" }, new SubtitleInfo { Start = 4.3, End = 6, TextTranslated = "t1" } });
+                for (int run = 0; run < 2; run++)
+                {
+                    // A run with no line left to hear never ends: it is stopped after a minute.
+                    System.Threading.Timer stop = null;
+                    Ui.Answer<FrmAutoRecog>(f => { stop = new System.Threading.Timer(o => f.StopCmd.On = true, null, 60000, -1); Ui.Call(f, "StartWork"); });
+                    Ui.Get<UCMainBar>(main, "_mainBar").OnRecogAudio(null);
+                    stop.Dispose();
+                }
+                var subs = Enumerable.Range(0, ws.Subtitles.Count).Select(i => ws.Subtitles[i]).ToList();
+                Assert.Contains("hello world", subs[1].TextRaw);
+                Assert.NotEmpty(subs[0].TextRaw);
+                Assert.Equal(new[] { "t0", "t1" }, subs.Select(s => s.TextTranslated));
+            }
+            finally
+            {
+                Ui.Close(main);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The editor signed in on the stand-in service, once its remote settings have come.
+    /// </summary>
+    public class EditorAccountTests : IClassFixture<StandInServiceFixture>, IDisposable
+    {
+        readonly string _dir = Path.Combine(Path.GetTempPath(), "weldania-account-editor-" + Guid.NewGuid().ToString("N"));
+        readonly string _oldDir = Environment.CurrentDirectory;
+        readonly FrmMain _main;
+
+        public EditorAccountTests()
+        {
+            Directory.CreateDirectory(_dir);
+            Environment.CurrentDirectory = _dir;
+            _main = Ui.Open(Ui.MakeClip(_dir, "a.mp4", 4));
+        }
+
+        public void Dispose()
+        {
+            Ui.Close(_main);
+            AccountSession.TranslateEngine = AccountSession.SpeechRecogEngine = "ZYZD";
+            Environment.CurrentDirectory = _oldDir;
+            Directory.Delete(_dir, true);
+        }
+
+        [Fact]
+        public void EverySaveUploadsTheProject()
+        {
+            Assert.True(Ui.WaitFor(() => AccountSession.TranslateEngine == "YD", 30000));
+            AccountSession.Instance.SignIn("saver", "pw", null, null);
+            var ws = Ui.Get<UCWorkspace>(_main, "_workspace");
+            var video = AccountSession.Instance.Video;
+            Func<string> served = () => AccountSession.GetVideos().SingleOrDefault(v => v.VideoId == video.VideoId)?.Subtitles?.Single()[video.LangFrom]?.Value;
+            ws.LoadSubtitles(new List<SubtitleInfo> { new SubtitleInfo { Start = 1, End = 2 } });
+            foreach (string text in new[] { "first", "second" })
+            {
+                ws.Subtitles[0].TextRaw = text;
+                Ui.Get<UCMainBar>(_main, "_mainBar").OnSave(null);
+                Assert.True(Ui.WaitFor(() => served() == text, 20000));
+            }
         }
     }
 

@@ -25,7 +25,7 @@ namespace WeldaniaVideoSubtitles.Tests
     {
         private static readonly string Dir = Path.Combine(Path.GetTempPath(), "weldania-recognition-tests");
         private static readonly string[] Spoken = { "one", "two", "three", "four", "five", "hello", "world" };
-        private static readonly Lazy<string> ClipPath = new Lazy<string>(() =>
+        internal static readonly Lazy<string> ClipPath = new Lazy<string>(() =>
         {
             Directory.CreateDirectory(Dir);
             string path = Path.Combine(Dir, "clip.mp4"), font = "/usr/share/fonts/truetype/dejavu/DejaVuSans-Bold.ttf";

@@ -49,6 +49,30 @@ namespace WeldaniaVideoSubtitles.Tests
             return _team.GetTaskMessage(account).Messages?.FirstOrDefault(m => m.VideoId == id);
         }
 
+        /// <summary>
+        /// The member's own copy of the task, opened with the edit button of its row in the task
+        /// list's "tasks I take part in" tab.
+        /// </summary>
+        private static VideoData EditFromMemberTab(string id)
+        {
+            VideoData opened = null;
+            using (var list = new UCTaskList { Width = 900, Height = 400, OnLoadVideo = v => opened = v })
+            {
+                list.CreateControl();
+                list.UpdateDisplay();
+                Ui.Get<TaskListCmdHeader>(list, "_header").OnSwitchToMyTasksAccepted(null);
+                list.UpdateTasks();
+                TeamWorkRow row = null;
+                Assert.True(Ui.WaitFor(() => (row = Ui.Get<List<ListRow>>(list, "_list").OfType<TeamWorkRow>().FirstOrDefault(r => r.TeamWork.VideoId == id)) != null, 20000));
+                row.Width = list.Width;
+                row.Update();
+                var edit = Ui.Get<ListHeaderImageButton>(row, "_btnEdit");
+                Assert.True(edit.Visible);
+                edit.OnClick(edit);
+            }
+            return opened;
+        }
+
         [Fact]
         public void Invite_Accept_Store_ThenOwnerMergesForReview()
         {
@@ -61,7 +85,7 @@ namespace WeldaniaVideoSubtitles.Tests
             Assert.True(Task("team-b", id).IsInvitePending);
             Assert.True(_team.SetSegmentMemberStatus(id, 1));
             Assert.True(Task("team-b", id).IsEditable);
-            VideoData mine = _team.LoadPrivateVideoData(_team.Load(id), id, "team-b");
+            VideoData mine = EditFromMemberTab(id);
             Assert.True(mine.IsTimeEditable(5));
             Assert.False(mine.IsTimeEditable(15));
             var sub = new SubtitleData { Id = "x", Start = 1, End = 2 };

@@ -151,9 +151,6 @@ namespace Weldania.Video.Subtitles.WinFormUI
         #region menus
 
         /// <summary>
-        /// A button on the right of the top bar that shows or hides the menu below it.
-        /// </summary>
-        /// <summary>
         /// The user menu (its handlers set before Init) and the top bar, the same in both editions,
         /// added after the edition's own controls.
         /// </summary>
@@ -174,6 +171,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
             Controls.Add(_userCmdList);
         }
 
+        /// <summary>
+        /// A button on the right of the top bar that shows or hides the menu below it.
+        /// </summary>
         private void AddMenuButton(string text, UCBaseCmdList menu)
         {
             var btn = new Label { Text = text, AutoSize = true, ForeColor = Color.White, Cursor = Cursors.Hand, Margin = new Padding(10, 0, 10, 0) };
@@ -367,7 +367,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
         }
 
         /// <summary>
-        /// Recognition fills the text of the subtitles on the timeline, so it needs one.
+        /// Recognition fills the text of the subtitles on the timeline, so it needs one. Every line
+        /// is heard again, as after a restart, where the recognised flag isn't kept.
         /// </summary>
         private void AutoRecog(SubtitleRecogMode mode)
         {
@@ -377,12 +378,14 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 FrmMessageBox.Show(SR.TimelineWarnSR, false);
                 return;
             }
+            List<SubtitleInfo> subtitles = GetSubtitles();
+            subtitles.ForEach(s => s.IsRecognized = false);
             var frm = new FrmAutoRecog
             {
                 Mode = mode,
                 LangFrom = AccountSession.Instance.Video.LangFrom == "EN" ? Langs.ENG : Langs.CHN,
                 Reader = _workspace.Reader,
-                Subtitles = GetSubtitles()
+                Subtitles = subtitles
             };
             if (frm.ShowDialog() == DialogResult.OK) _workspace.LoadSubtitles(frm.Subtitles);
         }
@@ -433,15 +436,19 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 return;
             }
             _workspace.SaveText();
-            AccountSession.Instance.Save(false);
+            AccountSession.Instance.Save(true);
             _lbStatus.Text = SR.SaveSuccessSR;
         }
 
+        /// <summary>
+        /// The message centre; its task tab opens the team tasks in the editor edition, which alone
+        /// offers them in the user menu.
+        /// </summary>
         private void ShowMessages()
         {
             using (var frm = new Form { Text = SR.MsgCenterSR, ClientSize = new Size(480, 400), StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false })
             {
-                var panel = new UCInfoCenter { Dock = DockStyle.Fill, Workspace = _workspace };
+                var panel = new UCInfoCenter { Dock = DockStyle.Fill, Workspace = _workspace, OnShowTasks = _workspace != null ? (Action)ShowTasks : null };
                 frm.Controls.Add(panel);
                 panel.Init();
                 panel.UpdateDisplay();

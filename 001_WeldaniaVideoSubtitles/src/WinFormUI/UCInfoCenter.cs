@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 
 namespace Weldania.Video.Subtitles.WinFormUI
@@ -10,9 +11,26 @@ namespace Weldania.Video.Subtitles.WinFormUI
     {
         public UCWorkspace Workspace { get; set; }
 
+        /// <summary>
+        /// The task tab's work: the team task list, as the user menu's tasks item shows it.
+        /// </summary>
+        public Action OnShowTasks { get; set; }
+
+        /// <summary>
+        /// The message tab lists the messages again; the add button starts a new task in the team
+        /// workspace, as the task list's create does.
+        /// </summary>
         protected override ListHeader CreateHeader()
         {
-            return new InfoCenterListHeader();
+            return new InfoCenterListHeader
+            {
+                OnSwitchToMsgList = btn => UpdateDisplay(),
+                OnSwitchToTaskList = btn => OnShowTasks?.Invoke(),
+                OnAddTaskClick = btn =>
+                {
+                    using (var frm = new FrmTeamWorkspace { OnNewTeamWork = v => TeamSession.Instance.Save(v) }) frm.ShowDialog();
+                }
+            };
         }
 
         public void UpdateDisplay()

@@ -106,7 +106,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
         private bool IsEditAction(TeamWorkActionType action)
         {
             TeamWorkActionType type = action;
-            if (type != TeamWorkActionType.Review)
+            if (type != TeamWorkActionType.Edit)
             {
                 return false;
             }

@@ -130,7 +130,9 @@ namespace Weldania.Controls
 
         /// <summary>
         /// Topmost visible object under a point given in the parent's coordinates. Children are
-        /// tested even outside their parent's bounds, as some are placed there.
+        /// tested even outside their parent's bounds, as some are placed there. An object with no
+        /// height of its own, such as a line of text in a list row, reaches down to its parent's
+        /// bottom, where it draws.
         /// </summary>
         internal DisplayObject HitTest(double x, double y)
         {
@@ -146,7 +148,8 @@ namespace Weldania.Controls
                     if (hit != null) return hit;
                 }
             }
-            return x >= 0 && y >= 0 && x < Width && y < Height ? this : null;
+            double height = Height > 0 || Parent == null ? Height : Parent.Height - Y;
+            return x >= 0 && y >= 0 && x < Width && y < height ? this : null;
         }
 
         /// <summary>
