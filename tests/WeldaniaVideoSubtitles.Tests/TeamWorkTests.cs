@@ -53,17 +53,16 @@ namespace WeldaniaVideoSubtitles.Tests
         /// The member's own copy of the task, opened with the edit button of its row in the task
         /// list's "tasks I take part in" tab.
         /// </summary>
-        private static VideoData EditFromMemberTab(string id)
+        private VideoData EditFromMemberTab(string id)
         {
             VideoData opened = null;
             using (var list = new UCTaskList { Width = 900, Height = 400, OnLoadVideo = v => opened = v })
             {
-                list.CreateControl();
                 list.UpdateDisplay();
                 Ui.Get<TaskListCmdHeader>(list, "_header").OnSwitchToMyTasksAccepted(null);
-                list.UpdateTasks();
-                TeamWorkRow row = null;
-                Assert.True(Ui.WaitFor(() => (row = Ui.Get<List<ListRow>>(list, "_list").OfType<TeamWorkRow>().FirstOrDefault(r => r.TeamWork.VideoId == id)) != null, 20000));
+                // What UpdateTasks hands on once the service answers.
+                Ui.Call(list, "LoadTeamWorkMessageSet", _team.GetTaskMessage("team-b"));
+                var row = Ui.Get<List<ListRow>>(list, "_list").OfType<TeamWorkRow>().Single(r => r.TeamWork.VideoId == id);
                 row.Width = list.Width;
                 row.Update();
                 var edit = Ui.Get<ListHeaderImageButton>(row, "_btnEdit");

@@ -345,11 +345,15 @@ namespace Weldania.Video.Subtitles.WinFormUI
             return false;
         }
 
+        /// <summary>
+        /// Copies of the timeline's subtitles for a job dialog, whose worker thread fills them; the
+        /// editor shows them once the dialog ends with OK.
+        /// </summary>
         private List<SubtitleInfo> GetSubtitles()
         {
             var list = new List<SubtitleInfo>();
             for (int i = 0; i < _workspace.Subtitles.Count; i++)
-                list.Add(_workspace.Subtitles[i]);
+                list.Add(_workspace.Subtitles[i].Clone());
             return list;
         }
 
