@@ -116,8 +116,11 @@ namespace Weldania.Video.Subtitles.WinFormUI
                     // callers must not reuse a bitmap after replacing it.
                     if (old != null) old.Dispose();
                 }
-                // Invalidate is outside the lock so the repaint can take the lock itself.
-                Invalidate();
+                // Invalidate is outside the lock so the repaint can take the lock itself. Frames
+                // come on the player's thread, and under Mono an Invalidate from another thread
+                // breaks the control's paint state, so it is asked for on the control's own.
+                if (!InvokeRequired) Invalidate();
+                else try { BeginInvoke(new MethodInvoker(Invalidate)); } catch (InvalidOperationException) { }
             }
         }
         object SyncRoot = new object();
