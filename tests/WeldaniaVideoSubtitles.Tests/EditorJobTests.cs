@@ -596,6 +596,9 @@ namespace WeldaniaVideoSubtitles.Tests
             var video = AccountSession.Instance.Video;
             Func<string> served = () => AccountSession.GetVideos().SingleOrDefault(v => v.VideoId == video.VideoId)?.Subtitles?.Single()[video.LangFrom]?.Value;
             ws.LoadSubtitles(new List<SubtitleInfo> { new SubtitleInfo { Start = 1, End = 2 } });
+            // The automatic save of that change uploads too, as the first in 300 s; uploads run on
+            // threads of their own, so it must land before the saves below.
+            Assert.True(Ui.WaitFor(() => AccountSession.GetVideos().Any(v => v.VideoId == video.VideoId), 20000));
             foreach (string text in new[] { "first", "second" })
             {
                 ws.Subtitles[0].TextRaw = text;
