@@ -143,7 +143,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
                     // Single-character results are dropped.
                     if (text0.Length == 1) return;
 
-                    item.Add(new SubtitleContentData() { Key = lang, Value = text0 });
+                    // Recognition and translation threads add to the same line.
+                    lock (item) item.Add(new SubtitleContentData() { Key = lang, Value = text0 });
 
                     FireUpdateEvent();
                 }
@@ -399,7 +400,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                                 var vsub = _videoData.Subtitles[i];
                                 if (vsub.Start == subToTranslate.Start && vsub.End == subToTranslate.End)
                                 {
-                                    vsub.Add(new SubtitleContentData() { Key = langTo, Value = FilterTextTranslated(subToTranslate.TextTranslated) });
+                                    lock (vsub) vsub.Add(new SubtitleContentData() { Key = langTo, Value = FilterTextTranslated(subToTranslate.TextTranslated) });
                                     FireUpdateEvent();
                                 }
                             }
