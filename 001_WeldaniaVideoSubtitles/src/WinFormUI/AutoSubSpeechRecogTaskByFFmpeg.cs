@@ -159,7 +159,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
         public override void Stop()
         {
             base.Stop();
-            if (_detectThread != null)
+            // The loop ends at its next check of _stopped; aborting a thread that is already ending
+            // crashes Mono, so only one that hangs is aborted.
+            if (_detectThread != null && _detectThread.IsAlive && !_detectThread.Join(1000))
                 _detectThread.Abort();
         }
     }
