@@ -143,8 +143,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                     // Single-character results are dropped.
                     if (text0.Length == 1) return;
 
-                    // Recognition and translation threads add to the same line.
-                    lock (item) item.Add(new SubtitleContentData() { Key = lang, Value = text0 });
+                    item.Add(new SubtitleContentData() { Key = lang, Value = text0 });
 
                     FireUpdateEvent();
                 }
@@ -400,7 +399,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                                 var vsub = _videoData.Subtitles[i];
                                 if (vsub.Start == subToTranslate.Start && vsub.End == subToTranslate.End)
                                 {
-                                    lock (vsub) vsub.Add(new SubtitleContentData() { Key = langTo, Value = FilterTextTranslated(subToTranslate.TextTranslated) });
+                                    vsub.Add(new SubtitleContentData() { Key = langTo, Value = FilterTextTranslated(subToTranslate.TextTranslated) });
                                     FireUpdateEvent();
                                 }
                             }

@@ -50,18 +50,22 @@ namespace Weldania.Video.Subtitles.Serialize
         }
 
         /// <summary>
-        /// A content whose key is already present replaces that entry's value.
+        /// A content whose key is already present replaces that entry's value. Live subtitles'
+        /// recognition and translation threads add to the same line, one at a time.
         /// </summary>
         public void Add(SubtitleContentData content)
         {
-            SubtitleContentData old = this[content.Key];
-            if (old != null)
+            lock (this)
             {
-                old.Value = content.Value;
-                return;
+                SubtitleContentData old = this[content.Key];
+                if (old != null)
+                {
+                    old.Value = content.Value;
+                    return;
+                }
+                if (Contents == null) Contents = new List<SubtitleContentData>();
+                Contents.Add(content);
             }
-            if (Contents == null) Contents = new List<SubtitleContentData>();
-            Contents.Add(content);
         }
 
         /// <summary>
