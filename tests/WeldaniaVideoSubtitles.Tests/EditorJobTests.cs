@@ -353,16 +353,49 @@ namespace WeldaniaVideoSubtitles.Tests
             Assert.True(Part<UCSoundDisplay>("cvsSound").Contains(subs[0].UI));
         }
 
-        [Fact]
-        public void TableEditsReachTheSubtitle()
+        /// <summary>
+        /// The table's row of sub, and the text box of its 原文 cell.
+        /// </summary>
+        SubEditView Row(SubtitleInfo sub, out RichTextBox rawBox)
         {
-            var sub = Load(2, 3)[0];
             var table = Part<UCFastSubTable>("EditorTable");
             table.UpdateDisplay(true, true);
             var row = Ui.Get<Weldania.Controls.Container>(table, "_cvs").Controls.OfType<SubEditView>().Single(v => v.Data == sub);
             var raw = Ui.Get<TextEditor>(row, "_txtRaw");
             raw.UpdateInnerState();
-            var box = Ui.Get<RichTextBox>(raw, "_tbBox");
+            rawBox = Ui.Get<RichTextBox>(raw, "_tbBox");
+            return row;
+        }
+
+        [Fact]
+        public void SpaceTypedWhilePausedInTapModeReachesTheTextBox()
+        {
+            RichTextBox box;
+            Row(Load(2, 3)[0], out box);
+            PauseAt(2.5);
+            AccountSession.Instance.PatMode = true;
+            try
+            {
+                box.Text = "";
+                // Keys reach the active window only, which a bare X server leaves to the user.
+                using (var p = Process.Start(new ProcessStartInfo("xdotool", "windowfocus " + _fx.Main.Handle) { UseShellExecute = false })) p.WaitForExit();
+                Assert.True(Ui.WaitFor(() => Form.ActiveForm == _fx.Main, 5000));
+                box.Focus();
+                SendKeys.SendWait("a b");
+                Assert.True(Ui.WaitFor(() => box.Text == "a b", 5000), box.Text);
+            }
+            finally
+            {
+                AccountSession.Instance.PatMode = false;
+            }
+        }
+
+        [Fact]
+        public void TableEditsReachTheSubtitle()
+        {
+            var sub = Load(2, 3)[0];
+            RichTextBox box;
+            var row = Row(sub, out box);
             box.Text = "hello";
             Ui.Call(box, "OnLostFocus", EventArgs.Empty);
             Assert.Equal("hello", sub.TextRaw);

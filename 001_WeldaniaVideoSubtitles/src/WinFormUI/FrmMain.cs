@@ -134,13 +134,14 @@ namespace Weldania.Video.Subtitles.WinFormUI
         }
 
         /// <summary>
-        /// In tap mode Space goes to the workspace: while playing, a press opens a subtitle and the
-        /// next press closes it.
+        /// In tap mode, while a local video plays, Space goes to the workspace: a press opens a
+        /// subtitle and the next press closes it. Otherwise Space reaches the focused control.
         /// </summary>
         public bool PreFilterMessage(ref Message m)
         {
             if ((m.Msg == 0x100 || m.Msg == 0x101) && (Keys)(int)m.WParam == Keys.Space
-                && _workspace != null && AccountSession.Instance.PatMode && ContainsFocus)
+                && _workspace != null && AccountSession.Instance.PatMode && ContainsFocus
+                && _workspace.Session.Video != null && !_workspace.Session.Video.IsOnlineVideo && !_workspace.Paused)
             {
                 _workspace.PressSpace(ref m);
                 return true;
