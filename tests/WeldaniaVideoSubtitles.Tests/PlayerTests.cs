@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using Weldania.Video.Subtitles.Serialize;
 using Weldania.Video.Subtitles.WinFormUI;
 using Xunit;
@@ -128,6 +130,30 @@ namespace WeldaniaVideoSubtitles.Tests
         static IEnumerable<double> Buckets(int count, double level)
         {
             return Enumerable.Repeat(level, count);
+        }
+
+        [Fact]
+        public void Surface_PaintsWhileFramesArriveOnAnotherThread()
+        {
+            // The player's thread sets each frame and disposes the one before.
+            using (var surface = new UCComboSurface { Width = 320, Height = 240, HideIndexPage = true })
+            using (var target = new Bitmap(320, 240))
+            using (var g = Graphics.FromImage(target))
+            {
+                bool done = false;
+                var feeder = new Thread(() => { while (!Volatile.Read(ref done)) surface.Image = new Bitmap(4, 3); });
+                feeder.Start();
+                try
+                {
+                    for (int i = 0; i < 2000; i++)
+                        Ui.Call(surface, "OnPaint", new PaintEventArgs(g, new Rectangle(0, 0, 320, 240)));
+                }
+                finally
+                {
+                    Volatile.Write(ref done, true);
+                    feeder.Join();
+                }
+            }
         }
 
         [Fact]

@@ -299,14 +299,15 @@ namespace Weldania.Video.Subtitles.WinFormUI
         #region drawing
 
         /// <summary>
-        /// Width over height of the video, 16:9 until a frame is shown.
+        /// Width over height of the video, 16:9 until a frame is shown; read under the lock the
+        /// setter takes, so the frame read is never one it has disposed.
         /// </summary>
         float AspectRatio
         {
             get
             {
-                var img = _image;
-                return img != null && img.Height > 0 ? (float)img.Width / img.Height : 16f / 9;
+                lock (_imageSync)
+                    return _image != null && _image.Height > 0 ? (float)_image.Width / _image.Height : 16f / 9;
             }
         }
 
