@@ -34,18 +34,22 @@ namespace Weldania.Video.Subtitles.Serialize
         }
 
         /// <summary>
-        /// The content stored under a language key, or null.
+        /// The content stored under a language key, or null. Read under the lock Add takes, as the
+        /// player reads a live line while its threads add to it.
         /// </summary>
         public SubtitleContentData this[string key]
         {
             get
             {
-                if (Contents == null) return null;
-                foreach (SubtitleContentData item in Contents)
+                lock (this)
                 {
-                    if (item.Key == key) return item;
+                    if (Contents == null) return null;
+                    foreach (SubtitleContentData item in Contents)
+                    {
+                        if (item.Key == key) return item;
+                    }
+                    return null;
                 }
-                return null;
             }
         }
 
