@@ -378,11 +378,57 @@ namespace WeldaniaVideoSubtitles.Tests
             {
                 box.Text = "";
                 // Keys reach the active window only, which a bare X server leaves to the user.
-                using (var p = Process.Start(new ProcessStartInfo("xdotool", "windowfocus " + _fx.Main.Handle) { UseShellExecute = false })) p.WaitForExit();
+                Xdotool("windowfocus " + _fx.Main.Handle);
                 Assert.True(Ui.WaitFor(() => Form.ActiveForm == _fx.Main, 5000));
                 box.Focus();
                 SendKeys.SendWait("a b");
                 Assert.True(Ui.WaitFor(() => box.Text == "a b", 5000), box.Text);
+            }
+            finally
+            {
+                AccountSession.Instance.PatMode = false;
+            }
+        }
+
+        static void Xdotool(string args)
+        {
+            using (var p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false })) p.WaitForExit();
+        }
+
+        /// <summary>
+        /// A real click at p of c.
+        /// </summary>
+        static void Click(Control c, Point p)
+        {
+            p = c.PointToScreen(p);
+            Xdotool("mousemove " + p.X + " " + p.Y + " click 1");
+        }
+
+        [Fact]
+        public void TypingAfterAPickInALeftBarMenuReachesTheClickedCell()
+        {
+            RichTextBox box;
+            Row(Load(2, 3)[0], out box);
+            PauseAt(2.5);
+            var bar = Ui.Get<UCMainBar>(_fx.Main, "_mainBar");
+            // The first menu of the bar; its first row turns tap mode on.
+            var group = bar.DisplayObjects.OfType<Weldania.Controls.CmdGroup>().First(g => g.Count > 1);
+            try
+            {
+                Xdotool("windowfocus " + _fx.Main.Handle);
+                Assert.True(Ui.WaitFor(() => Form.ActiveForm == _fx.Main, 5000));
+                var at = group.LocalToGlobal(new Weldania.Image.PointD(group.Width / 2, group.Height / 2));
+                Click(bar, new Point((int)at.X, (int)at.Y));
+                UCGroupCmdList list = null;
+                Assert.True(Ui.WaitFor(() => (list = bar.Parent.Controls.OfType<UCGroupCmdList>().FirstOrDefault()) != null, 5000));
+                Click(list, new Point(40, 20));
+                Assert.True(Ui.WaitFor(() => AccountSession.Instance.PatMode, 5000));
+                box.Text = "";
+                Click(box, new Point(5, 5));
+                // Keys go where the focus is when they are sent, so the click must land first.
+                Ui.WaitFor(() => box.Focused, 5000);
+                SendKeys.SendWait("r s");
+                Assert.True(Ui.WaitFor(() => box.Text == "r s", 5000), box.Text);
             }
             finally
             {

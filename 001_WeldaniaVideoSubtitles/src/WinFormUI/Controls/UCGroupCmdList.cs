@@ -21,6 +21,9 @@ namespace Weldania.Video.Subtitles.WinFormUI.Controls
         public void Init()
         {
             SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint, true);
+            // A click leaves the keyboard focus where it was: the list removes itself on a pick,
+            // and a focused control removed from the form takes the form's focus with it.
+            SetStyle(ControlStyles.Selectable, false);
             BackColor = Setting.DeepThemeColor;
             Font = new Font("Microsoft YaHei", 9f);
             Cursor = System.Windows.Forms.Cursors.Hand;
