@@ -36,7 +36,7 @@ namespace WeldaniaVideoSubtitles.Tests
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
-            string root = AppDomain.CurrentDomain.BaseDirectory;
+            string root = Path.GetDirectoryName(typeof(StandInServiceFixture).Assembly.Location);
             while (!File.Exists(Path.Combine(root, "WeldaniaVideoSubtitles.sln"))) root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
             string script = Path.Combine(root, "stubs", "Service", "start-service.sh");
             var psi = new ProcessStartInfo("bash", "\"" + script + "\" " + port + " \"" + Dir + "\"") { UseShellExecute = false, RedirectStandardOutput = true };

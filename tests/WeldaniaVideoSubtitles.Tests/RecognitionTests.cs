@@ -180,7 +180,7 @@ namespace WeldaniaVideoSubtitles.Tests
             {
                 using (var form = new SensitiveCheck { Reader = media, LangFrom = "EN", LangTo = "CN" })
                 {
-                    form.FilterWords = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "swords.txt")).ToList();
+                    form.FilterWords = File.ReadAllLines(Path.Combine(Path.GetDirectoryName(typeof(RecognitionTests).Assembly.Location), "swords.txt")).ToList();
                     form.Work();
                     Assert.Equal(new[] { "DROP THE GUN" }, form.Subtitles.Select(s => s.TextRaw));
                 }
