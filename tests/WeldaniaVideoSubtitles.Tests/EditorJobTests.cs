@@ -377,9 +377,7 @@ namespace WeldaniaVideoSubtitles.Tests
             try
             {
                 box.Text = "";
-                // Keys reach the active window only, which a bare X server leaves to the user.
-                Xdotool("windowfocus " + _fx.Main.Handle);
-                Assert.True(Ui.WaitFor(() => Form.ActiveForm == _fx.Main, 5000));
+                FocusMain();
                 box.Focus();
                 SendKeys.SendWait("a b");
                 Assert.True(Ui.WaitFor(() => box.Text == "a b", 5000), box.Text);
@@ -393,6 +391,15 @@ namespace WeldaniaVideoSubtitles.Tests
         static void Xdotool(string args)
         {
             using (var p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false })) p.WaitForExit();
+        }
+
+        /// <summary>
+        /// Keys reach the active window only, which a bare X server leaves to the user.
+        /// </summary>
+        void FocusMain()
+        {
+            Xdotool("windowfocus " + _fx.Main.Handle);
+            Assert.True(Ui.WaitFor(() => Form.ActiveForm == _fx.Main, 5000));
         }
 
         /// <summary>
@@ -415,8 +422,7 @@ namespace WeldaniaVideoSubtitles.Tests
             var group = bar.DisplayObjects.OfType<Weldania.Controls.CmdGroup>().First(g => g.Count > 1);
             try
             {
-                Xdotool("windowfocus " + _fx.Main.Handle);
-                Assert.True(Ui.WaitFor(() => Form.ActiveForm == _fx.Main, 5000));
+                FocusMain();
                 var at = group.LocalToGlobal(new Weldania.Image.PointD(group.Width / 2, group.Height / 2));
                 Click(bar, new Point((int)at.X, (int)at.Y));
                 UCGroupCmdList list = null;
