@@ -92,6 +92,8 @@ namespace Weldania.Video.Subtitles.SubRecog
             }
             catch 
             {
+                // Drop the token so the next call fetches a fresh one.
+                this.Token = null;
             }
             return string.Empty;
         }
