@@ -161,6 +161,7 @@ namespace Weldania.Video.Analysis.SubDetect
             }
            
             img3.Dispose();
+            img2.Dispose();
             return FilterHistory(img3_2, imgRaw);
         }
         List<SubFrame> History = new List<SubFrame>();
@@ -217,6 +218,8 @@ namespace Weldania.Video.Analysis.SubDetect
             // only if it resembles every stored frame.
             if(bestLikelihood > 0.5)
             {
+                img.Dispose();
+                imgRaw.Dispose();
                 return null;
             }
             // A new subtitle drops and disposes the oldest entry; the returned frame is not added
