@@ -40,11 +40,22 @@ namespace Weldania.Video.Subtitles.WinFormUI
             // builder URL
             string url = Setting.ADUrl + this.FileHash;
             Crawler crawler = new Crawler();
-            string responseString = crawler.Get(url);
-            if (!string.IsNullOrEmpty(responseString))
+            VideoData videoData = null;
+            try
             {
-                byte[] data = Convert.FromBase64String(responseString);
-                VideoData videoData = ProtoBufHelper.DeSerialize<VideoData>(data);
+                string responseString = crawler.Get(url);
+                if (!string.IsNullOrEmpty(responseString))
+                {
+                    byte[] data = Convert.FromBase64String(responseString);
+                    videoData = ProtoBufHelper.DeSerialize<VideoData>(data);
+                }
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            if (videoData != null)
+            {
                 List<SubtitleData> subs = videoData.Subtitles;
                 if (subs != null)
                 {
