@@ -428,6 +428,10 @@ namespace Weldania.Video.Subtitles.WinFormUI
                             }
                         }
                     }
+                    if (CurrentTask != null)
+                    {
+                        CurrentTask.IsTranslated = true;
+                    }
                 }
                 if (CurrentTask == null)
                 {
