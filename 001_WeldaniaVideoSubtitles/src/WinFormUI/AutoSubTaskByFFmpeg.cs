@@ -123,7 +123,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 }
                 catch (System.IO.EndOfStreamException)
                 {
-
+                    DetectSubs(true);
+                    break;
                 }
                 if (ab.Length > 0)
                 {
@@ -184,9 +185,10 @@ namespace Weldania.Video.Subtitles.WinFormUI
             if (!finished && (_audioData.Count - _lastDetectIdx) < 10)
                 return;
             var threshold = Threshold;
+            var complete = finished ? _audioData.Count : Math.Min(_audioData.Count, _pcmData.Count / 1600);
             while (true)
             {
-                if (_lastDetectIdx >= _audioData.Count)
+                if (_lastDetectIdx >= complete)
                     break;
                 var volume = _audioData[_lastDetectIdx];
                 if (volume > threshold)
@@ -218,7 +220,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                     for (int i = 0; i < 10; i++)
                     {
                         var silenceIdx = i + _lastDetectIdx + 1;
-                        if (silenceIdx >= _audioData.Count) break;
+                        if (silenceIdx >= complete) break;
                         if (_audioData[silenceIdx] >= threshold) break;
                         breakIdx++;
                     }
