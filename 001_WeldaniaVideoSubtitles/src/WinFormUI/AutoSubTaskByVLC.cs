@@ -431,8 +431,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
         void FireUpdateEvent()
         {
-            if (OnUpdate != null)
-                OnUpdate();
+            var onUpdate = OnUpdate;
+            if (onUpdate != null)
+                onUpdate();
         }
 
         /// <summary>
