@@ -364,6 +364,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                             }
                         }
                     }
+                    if (subToTranslate != null) subToTranslate.IsTranslated = true;
                 }
 
                 if (subToTranslate == null)
