@@ -59,13 +59,16 @@ namespace Weldania.Video.Subtitles.WinFormUI
         public void Clear()
         {
             SendOutput("清理资源");
-            foreach (Command cmd in Cmds)
+            lock (SyncRoot)
             {
-                cmd.Dispose();
+                foreach (Command cmd in Cmds)
+                {
+                    cmd.Dispose();
+                }
+                // A new list is assigned instead of clearing the old one, so a later ExecuteCmd that
+                // removes from the old list leaves this one untouched.
+                Cmds = new List<Command>();
             }
-            // A new list is assigned instead of clearing the old one, so a later ExecuteCmd that
-            // removes from the old list leaves this one untouched.
-            Cmds = new List<Command>();
 
         }
     }
