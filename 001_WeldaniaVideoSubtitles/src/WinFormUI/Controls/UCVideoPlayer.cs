@@ -336,7 +336,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                         using (SolidBrush drawBrush = new SolidBrush(Color.White))
                         {
                             // Draw string to screen.
-                            g.DrawString(this.Subtitle, font, drawBrush, new Rectangle(ro, oy + (int)(rh * 0.8), rw, (int)(rh * 0.2)));
+                            g.DrawString(this.Subtitle, font, drawBrush, new Rectangle(ro, oy + (int)(rh * 0.8), rw, (int)(rh * 0.2)), drawFormat);
                         }
                         
                     }
