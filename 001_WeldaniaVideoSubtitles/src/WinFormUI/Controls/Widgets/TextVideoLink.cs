@@ -6,11 +6,11 @@ using System.Drawing.Drawing2D;
 namespace Weldania.Video.Subtitles.WinFormUI.Controls.Widgets
 {
     /// <summary>
-    /// Text here hides VideoLink.Text and is a separate property, so Serialize never reads it.
+    /// Text here forwards to VideoLink.Text, so Serialize reads the same value.
     /// </summary>
     public class TextVideoLink : VideoLink
     {
-        public string Text { get; set; }
+        public new string Text { get { return base.Text; } set { base.Text = value; } }
         public override void Draw(System.Drawing.Graphics g)
         {
             base.Draw(g);
