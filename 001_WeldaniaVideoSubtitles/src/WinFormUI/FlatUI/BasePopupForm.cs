@@ -144,8 +144,9 @@ namespace Weldania.Video.Subtitles.WinFormUI.FlatUI
         }
 
         /// <summary>
-        /// Records the calling thread, not a thread of the worker; CloseWorker aborts this recorded
-        /// thread if the worker is still busy at closing.
+        /// Records the calling thread, not a thread of the worker; if the worker is still busy at
+        /// closing, CloseWorker aborts this recorded thread unless it is the closing thread itself,
+        /// in which case it requests cancellation where the worker supports it.
         /// </summary>
         protected void BindWorker(BackgroundWorker worker)
         {
@@ -159,7 +160,10 @@ namespace Weldania.Video.Subtitles.WinFormUI.FlatUI
             if (WillBeMinimized) return;
             if (bindingWorker != null && bindingWorker.IsBusy && workThread != null)
             {
-                workThread.Abort();
+                if (workThread != Thread.CurrentThread)
+                    workThread.Abort();
+                else if (bindingWorker.WorkerSupportsCancellation)
+                    bindingWorker.CancelAsync();
                 workThread = null;
                 bindingWorker.Dispose();
                 bindingWorker = null;
