@@ -66,10 +66,14 @@ namespace Weldania.Video.Subtitles.WinFormUI.FlatUI.Controls
                 // If Height is less than TextHeight, the strip starts above the top edge and the
                 // first lines are cut off.
                 RectangleF pText = new RectangleF(0, Height - TextHeight, Width, TextHeight);
-                StringFormat strfmt = new StringFormat();
-                strfmt.Alignment = StringAlignment.Near;
-                strfmt.LineAlignment = StringAlignment.Near;
-                g.DrawString(Info, new Font("微软雅黑", FontEM), new SolidBrush(FontColor), pText, strfmt);
+                using (StringFormat strfmt = new StringFormat())
+                using (Font font = new Font("微软雅黑", FontEM))
+                using (SolidBrush brush = new SolidBrush(FontColor))
+                {
+                    strfmt.Alignment = StringAlignment.Near;
+                    strfmt.LineAlignment = StringAlignment.Near;
+                    g.DrawString(Info, font, brush, pText, strfmt);
+                }
             }
         }
     }
