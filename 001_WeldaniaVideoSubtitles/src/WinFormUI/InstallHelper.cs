@@ -55,7 +55,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             icoKey.SetValue("", _icoPath);
 
             root = root.CreateSubKey(@"shell\open\command");
-            root.SetValue("", _exePath+" %1");
+            root.SetValue("", "\"" + _exePath + "\" \"%1\"");
 
             icoKey.Close();
             root.Close();
