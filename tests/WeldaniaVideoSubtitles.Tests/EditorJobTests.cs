@@ -742,6 +742,9 @@ namespace WeldaniaVideoSubtitles.Tests
                 };
                 Assert.Equal("zh-chs", inDomain(p => p.Choose("英文")));
                 Assert.Equal("en-us|Settings", inDomain(p => p.Start()));
+                // An empty config file, as an interrupted write leaves it, starts in Chinese.
+                File.WriteAllText(Path.Combine(dir, "language", "lang.config.txt"), "");
+                Assert.Equal("zh-chs|设置", inDomain(p => p.Start()));
             }
             finally
             {

@@ -127,7 +127,7 @@ namespace Weldania.Video.Subtitles.WinFormUI.Language
                 // empty, and lines 2 onward are keys for the language list. For example, "en-us",
                 // "", "zh-chs", "en-us" loads en-us and lists two languages.
                 string[] strings = File.ReadAllLines(configLang);
-                defaultLang = strings[0];
+                defaultLang = strings.Length > 0 ? strings[0] : CN;
                 // Key lines are read only when the file has at least three lines and the second
                 // line is empty. Otherwise only the language code is used. The first line must
                 // also be longer than two characters.
