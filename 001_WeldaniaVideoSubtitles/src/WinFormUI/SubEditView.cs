@@ -128,9 +128,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            // OnSeek is called without a null check here, unlike every other callback in this
+            // OnSeek is called with a null check here, like every other callback in this
             // class.
-            OnSeek(Data);
+            if (OnSeek != null) OnSeek(Data);
         }
         #endregion
 
