@@ -231,7 +231,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             var html = crawler.GetResponseString(url0);
 
             var posts = new List<KeyValuePair<string, string>>();
-            posts.Add(new KeyValuePair<string, string>("q", System.Web.HttpUtility.HtmlEncode(Text)));
+            posts.Add(new KeyValuePair<string, string>("q", Text));
             posts.Add(new KeyValuePair<string, string>("type", "auto"));
       var    html1 = crawler.GetPostResponseString(url, posts,System.Text.Encoding.UTF8);
 
