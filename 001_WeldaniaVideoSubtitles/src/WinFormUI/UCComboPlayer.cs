@@ -804,8 +804,10 @@ namespace Weldania.Video.Subtitles.WinFormUI
         /// <length> 更新字幕显示 </length>
         private void UpdateSubtitles()
         {
-            // Subtitles are shown only while a recognition task exists.
-            if (_videoData == null || _autoSubTask == null)
+            // Subtitles are shown while a recognition task exists, or when finished subtitles are
+            // loaded and auto subtitles are checked.
+            if (_videoData == null
+                || (_autoSubTask == null && !(_videoData.SubtitlesFinished && cmds.IsAutoSubChecked)))
             {
                 this.surface.Subtitle = null;
                 return;
