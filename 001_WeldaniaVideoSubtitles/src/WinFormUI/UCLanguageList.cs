@@ -45,8 +45,11 @@ namespace Weldania.Video.Subtitles.WinFormUI
                     if (item != selectedItem)
                     {
                         OnChoose(lang.Title, lang.Key);
-                        selectedItem.IsSelected = false;
-                        selectedItem.Invalidate();
+                        if (selectedItem != null)
+                        {
+                            selectedItem.IsSelected = false;
+                            selectedItem.Invalidate();
+                        }
                         selectedItem = item;
                         selectedItem.IsSelected = true;
                         selectedItem.Invalidate();
