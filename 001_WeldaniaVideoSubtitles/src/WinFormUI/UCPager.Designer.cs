@@ -98,9 +98,11 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
         private void UpdateButtons()
         {
-            if (Count <= 0)
+            if (Count <= 0 || PageSize <= 0)
             {
                 Pages = 0;
+                LayoutButtons();
+                return;
             }
             int pages = Count / PageSize;
             if (pages * PageSize < Count)
