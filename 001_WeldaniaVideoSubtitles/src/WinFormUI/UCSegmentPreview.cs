@@ -105,6 +105,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
         /// <param name="g"></param>
         private void DrawTimeDisplay(Graphics g)
         {
+            if (Segment == null)
+                return;
             using (Brush br = new SolidBrush(Color.FromArgb(30, 30, 30)))
             {
                 Font font = new Font("Microsoft YaHei", 10);
@@ -256,7 +258,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
         public void UpdateContent()
         {
-            if (lbNum != null)
+            if (lbNum != null && Segment != null)
                 lbNum.Text = Segment.NumString;
         }
 
