@@ -238,6 +238,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
         private void ReleaseChild(UCSegmentPreview editor)
         {
+            editor.Dispose();
         }
 
         internal void UpdateChildsDisplay()
