@@ -214,6 +214,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
         private void ReleaseEditor(UCSegmentEditor editor)
         {
+            editor.Dispose();
         }
 
         internal void UpdateEditorsDisplay()
