@@ -276,10 +276,11 @@ namespace Weldania.Video.Subtitles.WinFormUI
         }
 
         /// <summary>
-        /// Subtitle must be non-null here.
+        /// Does nothing when Subtitle is null.
         /// </summary>
         public void UpdateContent()
         {
+            if (Subtitle == null) return;
             if (tbRaw != null)
                 tbRaw.Text = Subtitle.TextRaw;
             if (tbTranslated != null)
