@@ -256,6 +256,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
         }
         void ReleaseSubEditor(UCSubEditor editor)
         {
+            editor.Dispose();
         }
         Queue<UCSubEditor> _editorsCache = new Queue<UCSubEditor>();
         UCSubEditor GetOrCreateEditor(SubtitleInfo subtitle)
