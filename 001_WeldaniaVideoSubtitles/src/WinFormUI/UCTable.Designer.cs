@@ -246,6 +246,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
         }
         void ReleaseSubEditor(UCSubEditor editor)
         {
+            editor.Dispose();
         }
         UCSubEditor GetOrCreateEditor(SubtitleInfo subtitle)
         {
