@@ -196,7 +196,10 @@ namespace Weldania.Video.Subtitles.WinFormUI
                     v.LangTo = "CN";
                     v.Status = (int)TeamVideoStatus.New;
                     v.AudioHash = "";
+                    ViewMode = TeamWorkViewMode.Add;
+                    Sound.Editable = true;
                     LoadVideo(v);
+                    Info.LayoutControls();
                 }
                 catch (Exception ex)
                 {
