@@ -443,6 +443,28 @@ namespace WeldaniaVideoSubtitles.Tests
         }
 
         [Fact]
+        public void TheTopMenusLanguageItemRunsNoOtherCommand()
+        {
+            var language = Ui.Get<UCTopCmdList>(_fx.Main, "_topCmdList").Controls.OfType<UCBaseCmdList.UCCmdItemExpand>().Single();
+            var asked = new List<string>();
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var box in Application.OpenForms.OfType<FrmMessageBox>().Where(f => f.Visible).ToList())
+                    {
+                        asked.Add(box.Text);
+                        box.DialogResult = DialogResult.OK;
+                    }
+                };
+                timer.Start();
+                Ui.Call(language, "OnClick", EventArgs.Empty);
+                Ui.Pump(200);
+            }
+            Assert.Empty(asked);
+        }
+
+        [Fact]
         public void TableEditsReachTheSubtitle()
         {
             var sub = Load(2, 3)[0];

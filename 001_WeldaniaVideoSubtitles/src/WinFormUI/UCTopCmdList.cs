@@ -46,7 +46,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                     AddCmdItem(SR.ExtractAudioFeaturesSR, OnSaveAudioHashFeatures);
                     AddCmdItem(SR.SensitiveContentDetectionSR, OnSensitivePartDetect);
                 }
-                AddCmdItemExpand(SR.LanguageSR, OnSensitivePartDetect);
+                AddCmdItemExpand(SR.LanguageSR, null);
             }
             else
             {
