@@ -133,7 +133,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
         {
             newY = Math.Max(0, newY);
             newY = Math.Min(Height - _thumb.Height, newY);
-            double thumbPosition = newY / (Height - _thumb.Height);
+            double thumbPosition = (Height - _thumb.Height) != 0 ? newY / (Height - _thumb.Height) : 0;
             ThumbPosition = thumbPosition;
             if (OnChange != null)
                 OnChange(thumbPosition);
