@@ -198,6 +198,11 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
             var postData = CommonClassHelper.Add(new List<KeyValuePair<string, string>>(), "data", DataHelper.ConvertToBase64String(ProtoBufHelper.Serialize<VideoData>(vData)));
             var resp = c.GetPostResponseString(new Uri(url), postData, null, Encoding.Default);
+            if (resp == null || !resp.StartsWith("OK"))
+            {
+                vData.Version -= 1;
+                ShowWebRequestError();
+            }
         }
    
 
