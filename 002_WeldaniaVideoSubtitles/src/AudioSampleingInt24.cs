@@ -142,8 +142,8 @@ namespace Weldania.Video.Subtitles
 				{
 					for (sp = (Int24*)p; sp < ep; sp++)
 					{
-						// The cast keeps only the low 16 bits of the 24-bit value.
-						short v = (short)sp->GetVal();
+						// The shift keeps the high 16 bits of the 24-bit value.
+						short v = (short)(sp->GetVal() >> 8);
 						pcm.Add(v);
 					}
 				}
@@ -155,7 +155,7 @@ namespace Weldania.Video.Subtitles
 					int val = 0;
 					for (sp = (Int24*)p; sp < ep; sp += 2)
 					{
-						val = (short)sp->GetVal() + ((short)sp[1].GetVal());
+						val = (sp->GetVal() >> 8) + (sp[1].GetVal() >> 8);
 						pcm.Add((short)(val >> 1));
 					}
 				}
@@ -173,7 +173,7 @@ namespace Weldania.Video.Subtitles
 						val = 0;
 						for (int k = 0; k < channels; k++)
 						{
-							val += (sp + k)->GetVal();
+							val += (sp + k)->GetVal() >> 8;
 						}
 						pcm.Add((short)((val * per) >> 10));
 					}
