@@ -35,7 +35,7 @@ namespace Weldania.Video.Subtitles
 				int i = 0;
 				while (i < len)
 				{
-					sumVal += Math.Abs(*sp);
+					sumVal += Math.Abs((long)*sp);
 					PieceCount++;
 					if (PieceCount >= VoicesPerPiece)
 					{
@@ -78,7 +78,7 @@ namespace Weldania.Video.Subtitles
 				int i = 0;
 				while (i < len)
 				{
-					sumVal += Math.Abs(*sp);
+					sumVal += Math.Abs((long)*sp);
 					PieceCount++;
 					if (PieceCount >= VoicesPerPiece)
 					{
@@ -107,8 +107,8 @@ namespace Weldania.Video.Subtitles
 				{
 					for (sp = (int*)p; sp < ep; sp++)
 					{
-						// The cast keeps only the low 16 bits of each 32-bit value.
-						short v = (short)*sp;
+						// Keeps the high 16 bits of each 32-bit value.
+						short v = (short)(*sp >> 16);
 						pcm.Add(v);
 					}
 				}
@@ -119,13 +119,13 @@ namespace Weldania.Video.Subtitles
 					int val = 0;
 					for (sp = (int*)p; sp < ep; sp += 2)
 					{
-						val = (*sp) + sp[1];
-						pcm.Add((short)(val >> 1));
+						val = (int)(((long)(*sp) + sp[1]) >> 1);
+						pcm.Add((short)(val >> 16));
 					}
 				}
 				else if (channels > 2)
 				{
-					int val = 0;
+					long val = 0;
 					// Only whole frames are mixed.
 					ep = ep - channels + 1;
 					// Fixed-point division by the channel count, as 1024/channels scaled back by
@@ -138,7 +138,7 @@ namespace Weldania.Video.Subtitles
 						{
 							val += sp[k];
 						}
-						pcm.Add((short)((val * per) >> 10));
+						pcm.Add((short)(((val * per) >> 10) >> 16));
 					}
 				}
 			}
