@@ -18,8 +18,8 @@ namespace Weldania.Video.Subtitles
 		}
 
 		/// <summary>
-		/// Bytes are unsigned, so the magnitude is the raw byte over 255 and a point ranges from 0
-		/// to 1.
+		/// Bytes are unsigned and centred at 128, so the magnitude is the byte's distance from 128
+		/// over 255 and a point ranges from 0 to about 0.5.
 		/// </summary>
 		public unsafe void TakeSamples(byte[] buff, List<float> samples, int sampleRate, int sampleSize, int channels, int samplingRate = 10)
 		{
@@ -37,7 +37,7 @@ namespace Weldania.Video.Subtitles
 				int i = 0;
 				while (i < len)
 				{
-					sumVal += Math.Abs(*sp);
+					sumVal += Math.Abs(*sp - 128);
 					PieceCount++;
 					if (PieceCount >= VoicesPerPiece)
 					{
@@ -80,7 +80,7 @@ namespace Weldania.Video.Subtitles
 				int i = 0;
 				while (i < len)
 				{
-					sumVal += Math.Abs(*sp);
+					sumVal += Math.Abs(*sp - 128);
 					PieceCount++;
 					if (PieceCount >= VoicesPerPiece)
 					{
