@@ -188,7 +188,10 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 return;
             if (bindingWorker != null && bindingWorker.IsBusy && workThread != null)
             {
-                workThread.Abort();
+                if (workThread != System.Threading.Thread.CurrentThread)
+                    workThread.Abort();
+                else if (bindingWorker.WorkerSupportsCancellation)
+                    bindingWorker.CancelAsync();
                 workThread = null;
                 bindingWorker.Dispose();
                 bindingWorker = null;
