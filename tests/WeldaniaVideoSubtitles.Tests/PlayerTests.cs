@@ -102,6 +102,8 @@ namespace WeldaniaVideoSubtitles.Tests
                 var sub = Assert.Single(video.Subtitles);
                 Assert.InRange(sub.Start, 4.8, 5.2);
                 Assert.InRange(sub.End, 5.6, 7.0);
+                // The detect loop ends with the audio instead of spinning until Stop.
+                Assert.True(Ui.Get<Thread>(task, "_detectThread").Join(5000));
             }
             finally
             {

@@ -73,6 +73,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 }
                 catch (EndOfStreamException)
                 {
+                    DetectSubs(true);
+                    break;
                 }
                 if (audioBuffer.Length > 0)
                 {

@@ -146,13 +146,13 @@ namespace Weldania.Video.Subtitles.WinFormUI
             {
                 try
                 {
-                    // End of stream is not an error here; the buffer length below decides whether
-                    // data arrived.
                     _media.AudioStream.ReadAudioFrame(buffer);
                 }
                 catch (EndOfStreamException)
                 {
-
+                    // At the end of the stream every remaining bucket is scanned and the loop ends.
+                    DetectSubs(true);
+                    break;
                 }
                 if (buffer.Length > 0)
                 {
