@@ -224,7 +224,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 if (_audioData.Count - _lastDetectIdx < 10) return;
             }
             double threshold = Threshold;
-            while (_lastDetectIdx < _audioData.Count)
+            // Until the end, the last bucket may still be filling, so it waits.
+            int complete = finished ? _audioData.Count : _audioData.Count - 1;
+            while (_lastDetectIdx < complete)
             {
                 double val = _audioData[_lastDetectIdx];
 
@@ -262,7 +264,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
                         for (int i = 0; i < 10; i++)
                         {
-                            if (((i + _lastDetectIdx + 1) < _audioData.Count) && _audioData[i + _lastDetectIdx + 1] < threshold)
+                            if (((i + _lastDetectIdx + 1) < complete) && _audioData[i + _lastDetectIdx + 1] < threshold)
                             {
                                 count++;
                             }

@@ -168,7 +168,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 return;
 
             double audioThreshold = Threshold;
-            while (_lastDetectIdx < _audioData.Count)
+            // Until the end, the last bucket may still be filling, so it waits.
+            int complete = finished ? _audioData.Count : _audioData.Count - 1;
+            while (_lastDetectIdx < complete)
             {
                 var val = _audioData[_lastDetectIdx];
                 if (val > audioThreshold)
@@ -198,7 +200,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                     for (int i = 0; i < 10; i++)
                     {
                         int next = i + _lastDetectIdx + 1;
-                        if (next < _audioData.Count && _audioData[next] < audioThreshold)
+                        if (next < complete && _audioData[next] < audioThreshold)
                             count++;
                         else
                             break;

@@ -160,8 +160,10 @@ namespace Weldania.Video.Subtitles.WinFormUI
         {
             if (!finished && _audioData.Count - _lastDetectIdx < 10) return;
             double threshold = DetectParams.Threshold;
+            // Until the end, the last bucket may still be filling, so it waits.
+            int complete = finished ? _audioData.Count : _audioData.Count - 1;
 
-            for (; _lastDetectIdx < _audioData.Count; _lastDetectIdx++)
+            for (; _lastDetectIdx < complete; _lastDetectIdx++)
             {
                 var data = _audioData[_lastDetectIdx];
                 if (data > threshold)
@@ -200,7 +202,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                         for (int k = 0; k < 10; k++)
                         {
                             int idx2 = k + _lastDetectIdx + 1;
-                            if (idx2 >= _audioData.Count) break;
+                            if (idx2 >= complete) break;
 
                             var nextd = _audioData[idx2];
                             if (nextd < threshold)
