@@ -130,9 +130,10 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
         private void FireUpdateEvent()
         {
-            if (OnUpdate != null)
+            var onUpdate = OnUpdate;
+            if (onUpdate != null)
             {
-                OnUpdate();
+                onUpdate();
             }
         }
 

@@ -43,8 +43,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
         internal bool IsOnlineVideo { get;set;}
         void FireUpdateEvent()
         {
-            if (OnUpdate != null)
-                OnUpdate();
+            var onUpdate = OnUpdate;
+            if (onUpdate != null)
+                onUpdate();
         }
         object SyncRoot = new object();
         object AudioDataSyncRoot = new object();

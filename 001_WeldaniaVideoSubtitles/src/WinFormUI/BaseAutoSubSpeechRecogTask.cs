@@ -461,7 +461,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
         protected void FireUpdateEvent()
         {
-            if (OnUpdate != null) OnUpdate();
+            var onUpdate = OnUpdate;
+            if (onUpdate != null) onUpdate();
         }
     }
 }
