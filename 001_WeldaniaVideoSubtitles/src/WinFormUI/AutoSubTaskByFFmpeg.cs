@@ -342,6 +342,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                             info = t;
                         }
                     }
+                    if (info != null) info.IsTranslated = true;
                 }
                 if (info == null)
                 {

@@ -345,6 +345,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                             info = v;
                         }
                     }
+                    if (info != null) info.IsTranslated = true;
                 }
                 if (info == null)
                     Thread.Sleep(1000);
