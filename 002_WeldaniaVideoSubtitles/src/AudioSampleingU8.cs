@@ -63,7 +63,7 @@ namespace Weldania.Video.Subtitles
 
 		/// <summary>
 		/// Computes the envelope as TakeSamples does, then optionally adds the byte values, mixed
-		/// per frame, to pcm without rescaling.
+		/// per frame and moved to signed 16-bit, to pcm.
 		/// </summary>
 		public unsafe void TakePcmAndSamples(byte[] buff, List<float> samples, List<short> pcm, int sampleRate, int sampleSize, int channels, int samplingRate = 10)
 		{
@@ -109,8 +109,8 @@ namespace Weldania.Video.Subtitles
 				{
 					for (sp = (byte*)p; sp < ep; sp++)
 					{
-						// Bytes are added as unsigned values from 0 to 255.
-						short v = *sp;
+						// The byte's distance from 128, shifted into the high byte of a 16-bit value.
+						short v = (short)((*sp - 128) << 8);
 						pcm.Add(v);
 					}
 				}
@@ -121,7 +121,7 @@ namespace Weldania.Video.Subtitles
 					int val = 0;
 					for (sp = (byte*)p; sp < ep; sp += 2)
 					{
-						val = (*sp) + sp[1];
+						val = ((*sp - 128) + (sp[1] - 128)) << 8;
 						pcm.Add((short)(val >> 1));
 					}
 				}
@@ -138,9 +138,9 @@ namespace Weldania.Video.Subtitles
 						val = 0;
 						for (int k = 0; k < channels; k++)
 						{
-							val += sp[k];
+							val += sp[k] - 128;
 						}
-						pcm.Add((short)((val * per) >> 10));
+						pcm.Add((short)(((val * per) >> 10) << 8));
 					}
 				}
 			}
