@@ -450,10 +450,11 @@ namespace Weldania.Video.Subtitles.WinFormUI
         }
 
         /// <summary>
-        /// Segment must be set here.
+        /// Does nothing when Segment is null.
         /// </summary>
         public void UpdateContent()
         {
+            if (Segment == null) return;
             if (lbStart != null)
                 lbStart.Time = Segment.Start;
             if (lbEnd != null)
