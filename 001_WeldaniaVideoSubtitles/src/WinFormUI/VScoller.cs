@@ -101,9 +101,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
         }
         public double ThumbPosition
         {
-            // Divides by the free track length; if the thumb is as tall as the scroller this is a
-            // division by zero.
-            get { return _thumb.Y / (Height - _thumb.Height); }
+            // Divides by the free track length; a thumb as tall as the scroller is at 0.
+            get { return (Height - _thumb.Height) != 0 ? _thumb.Y / (Height - _thumb.Height) : 0; }
             set { _thumb.Y = (Height - _thumb.Height) * value; }
         }
         public VScoller()
