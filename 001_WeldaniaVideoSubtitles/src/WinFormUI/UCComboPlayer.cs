@@ -19,55 +19,55 @@ namespace Weldania.Video.Subtitles.WinFormUI
 {
     public class UCComboPlayer : Panel, IPlayer
     {
-        /// <length> 状态信息回调 </length>
+        /// <summary> 状态信息回调 </summary>
         public TAction<string> OnStatusMsgChange { get; set; }
 
-        // <length> 弹幕按钮点击事件 </length>
+        // 弹幕按钮点击事件
         public TAction OnBarrageButtonClick { get; set; }
 
-        /// <length> 默认视频宽度 </length>
+        /// <summary> 默认视频宽度 </summary>
         private int DefaultVideoWidth = 640;
 
-        /// <length> 默认视频高度 </length>
+        /// <summary> 默认视频高度 </summary>
         private int DefaultVideoHeight = 480;
 
-        /// <length> VLC播放器实例 </length>
+        /// <summary> VLC播放器实例 </summary>
         private VlcPlayer _vlcPlayer;
 
-        /// <length> 视频总时长 </length>
+        /// <summary> 视频总时长 </summary>
         private double _totalTime = 0; // in seconds.
 
-        /// <length> 当前播放时间 </length>
+        /// <summary> 当前播放时间 </summary>
         private double _currentTime = 0; // in seconds.
 
-        /// <length> 视频帧率 </length>
+        /// <summary> 视频帧率 </summary>
         private double _frameRate = 0; // in frame-per-second.
 
-        /// <length> 暂停状态标志 </length>
+        /// <summary> 暂停状态标志 </summary>
         private bool _paused = false;
 
-        /// <length> 自动字幕识别任务 </length>
+        /// <summary> 自动字幕识别任务 </summary>
         private IAutoSubSpeechRecogTask _autoSubTask;
 
-        /// <length> 加载状态标志 </length>
+        /// <summary> 加载状态标志 </summary>
         private bool _isLoading = false;
 
-        /// <length> 上一次日志记录时间 </length>
+        /// <summary> 上一次日志记录时间 </summary>
         private DateTime _lastLogTime = DateTime.Now;
 
-        // <length> 视频链接打开按钮点击回调 </length>
+        // 视频链接打开按钮点击回调
         private TAction _onOpenUrlClick;
 
-        // <length> 播放时间更新定时器 </length>
+        // 播放时间更新定时器
         private System.Windows.Forms.Timer _timer;
 
-        // <length> 当前播放的视频数据对象 </length>
+        // 当前播放的视频数据对象
         private VideoData _videoData;
 
-        /// <length> 是否正在跳转播放 </length>
+        /// <summary> 是否正在跳转播放 </summary>
         private bool _isSeeking = false;
 
-        /// <length> 进度条拖动定时器 </length>
+        /// <summary> 进度条拖动定时器 </summary>
         private System.Windows.Forms.Timer _traceTimer;
 
         private UCComboSurface surface;
@@ -84,13 +84,13 @@ namespace Weldania.Video.Subtitles.WinFormUI
             get { return _totalTime; }
         }
 
-        /// <length> 视频显示区域控件 </length>
+        /// <summary> 视频显示区域控件 </summary>
         public UCComboSurface Surface
         {
             get { return this.surface; }
         }
 
-        /// <length> 播放器是否已结束 </length>
+        /// <summary> 播放器是否已结束 </summary>
         public bool Ended
         {
             get
@@ -104,7 +104,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             }
         }
 
-        /// <length> 播放/暂停状态控制 </length>
+        /// <summary> 播放/暂停状态控制 </summary>
         public bool Paused
         {
             get
@@ -205,7 +205,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             }
         }
 
-        /// <length> 播放本地视频文件 </length>
+        /// <summary> 播放本地视频文件 </summary>
         /// <param name="filePath"> 视频文件路径 </param>
         private void PlayVideoFile(string filePath)
         {
@@ -264,9 +264,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
             this.tbUrl.KeyPress += this.TbUrl_KeyPress;
         }
 
-        /// <length>
+        /// <summary>
         /// 准备自动字幕任务
-        /// </length>
+        /// </summary>
         private void PrepairAutoSubTask()
         {
             // Runs only when auto subtitles are enabled in settings and a video is loaded.
@@ -279,9 +279,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
             }
         }
 
-        /// <length>
+        /// <summary>
         /// 检查是否开启自动字幕任务
-        /// </length>
+        /// </summary>
         private void CheckAutoTask()
         {
             if (!Setting.EnableAutoSub)
@@ -316,15 +316,15 @@ namespace Weldania.Video.Subtitles.WinFormUI
         }
 
 
-        /// <length>
+        /// <summary>
         /// 准备自动字幕任务
-        /// </length>
+        /// </summary>
         private void RunPrepareAutoSubTask()
         {
             this.ClearAutoSubTask();
 
             // Existing subtitles are discarded before the preparation task starts at time zero.
-            _videoData.Clear(); // <length> 清除原有字幕数据 </length>
+            _videoData.Clear(); // 清除原有字幕数据
             _autoSubTask = new AutoSubSpeechRecogTaskByFFmpeg(_videoData.VideoPath, _videoData.LangFrom, _videoData.LangTo, _videoData.IsOnlineVideo);
             _autoSubTask.Start(_videoData, 0);
             _autoSubTask.OnUpdate = this.UpdateSubtitles;
@@ -345,9 +345,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
             get { return Setting.AutoSubMode != "NONE"; }
         }
 
-        /// <length>
+        /// <summary>
         /// 运行自动字幕任务
-        /// </length>
+        /// </summary>
         private void RunAutoSubTask(double time, bool startRecog)
         {
             // Every run first stops the previous task and clears both session caches, so at most
@@ -361,7 +361,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             if (_videoData.SubtitlesFinished)
                 return;
 
-            _videoData.Clear(); // <length> 清除原有字幕数据 </length>
+            _videoData.Clear(); // 清除原有字幕数据
 
             if (!_videoData.IsOnlineVideo)
             {
@@ -393,9 +393,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
         }
 
 
-        /// <length>
+        /// <summary>
         /// 清除自动字幕任务
-        /// </length>
+        /// </summary>
         private void ClearAutoSubTask()
         {
             if (_autoSubTask != null)
@@ -404,11 +404,11 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 _autoSubTask = null;
             }
 
-            // <length> 清除语音识别任务缓存 </length>
+            // 清除语音识别任务缓存
             TaskSessionCache<ISubRecogTaskSession, SpeechRecogTaskSessionFactory>.Instance.Clear();
             TaskSessionCache<ISubRecogTaskSession, SpeechBDRecogTaskSessionFactory>.Instance.Clear();
         }
-        /// <length> 进度条拖动处理 </length>
+        /// <summary> 进度条拖动处理 </summary>
         private void OnProgressChanged(double time)
         {
             if (_totalTime == 0)
@@ -425,7 +425,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             }
         }
 
-        /// <length> 音量改变处理 </length>
+        /// <summary> 音量改变处理 </summary>
         private void OnVolumeChanged(int newValue)
         {
             if (_vlcPlayer != null)
@@ -437,7 +437,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             Setting.Save();
         }
 
-        /// <length> 获取视频链接 </length>
+        /// <summary> 获取视频链接 </summary>
         internal string GetUrl()
         {
             string url = this.tbUrl.Text.Trim();
@@ -448,14 +448,14 @@ namespace Weldania.Video.Subtitles.WinFormUI
             return url;
         }
 
-        /// <length> 绑定打开文件和打开链接事件 </length>
+        /// <summary> 绑定打开文件和打开链接事件 </summary>
         public void BindEvent(TAction onOpenFileClick, TAction onOpenUrlClick)
         {
             this._onOpenUrlClick = onOpenUrlClick;
             surface.BindEvent(onOpenFileClick, onOpenUrlClick);
         }
 
-        /// <length> 调整控件大小布局 </length>
+        /// <summary> 调整控件大小布局 </summary>
         protected override void OnResize(EventArgs eventargs)
         {
             base.OnResize(eventargs);
@@ -480,10 +480,10 @@ namespace Weldania.Video.Subtitles.WinFormUI
             this.tbUrl.Parent = this.surface;
         }
 
-        /// <length> 回车键处理：触发打开链接操作 </length>
+        /// <summary> 回车键处理：触发打开链接操作 </summary>
         private void TbUrl_KeyPress(object sender, KeyPressEventArgs e)
         {
-            if (e.KeyChar == '\r') // <length> 回车键响应 </length>
+            if (e.KeyChar == '\r') // 回车键响应
             {
                 if (this._onOpenUrlClick != null)
                     this._onOpenUrlClick();
@@ -493,13 +493,13 @@ namespace Weldania.Video.Subtitles.WinFormUI
             }
         }
 
-        /// <length> 播放本地视频（默认非在线） </length>
+        /// <summary> 播放本地视频（默认非在线） </summary>
         internal void PlayVideo(string filePath)
         {
             this.PlayVideo(filePath, false);
         }
 
-        /// <length> 创建视频数据对象 </length>
+        /// <summary> 创建视频数据对象 </summary>
         private VideoData CreateVideoData(
             string filePath,
             bool isOnlineVideo,
@@ -516,7 +516,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
             return vData;
         }
-        /// <length> 播放指定视频 </length>
+        /// <summary> 播放指定视频 </summary>
         /// <param name="filePath"> 视频路径 </param>
         /// <param name="isOnlineVideo"> 是否在线视频 </param>
         internal void PlayVideo(string filePath, bool isOnlineVideo)
@@ -558,7 +558,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                     throw new NotImplementedException(SR.VideoParsingFailedSR);
                 }
 
-                FPS = _frameRate; // <length> 修正FPS为视频实际帧率 </length>
+                FPS = _frameRate; // 修正FPS为视频实际帧率
                 FPS = Math.Min(60, FPS);
                 FPS = Math.Max(1, FPS);
             }
@@ -622,7 +622,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 a.AsyncRun();
             }
 
-            // <length> 关闭智能字幕功能 </length>
+            // 关闭智能字幕功能
             Setting.AutoSubMode = "NONE";
 
             if (_autoSubTask != null)
@@ -669,17 +669,17 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 // 从本地缓存加载弹幕数据
                 surface.LoadBarranges(fileHash);
 
-                // <length> 从本地缓存加载视频链接数据 </length>
+                // 从本地缓存加载视频链接数据
                 surface.LoadVideoLinks(fileHash);
 
-                // <length> 从本地缓存加载自动匹配视频链接数据 </length>
+                // 从本地缓存加载自动匹配视频链接数据
                 surface.LoadMatchedVideoLinks(fileHash, filePath);
                 if (!this._videoData.IsOnlineVideo)
                     this._videoData.FileHash = fileHash;
             }
         }
 
-        /// <length> 加载云端字幕数据并匹配 </length>
+        /// <summary> 加载云端字幕数据并匹配 </summary>
         private void AfterReceivedCloudVideoSubtitleData(VideoData vData)
         {
             if (vData != null)
@@ -700,7 +700,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
 
 
-        /// <length> 加载本地视频链接数据（缓存迁移逻辑） </length>
+        /// <summary> 加载本地视频链接数据（缓存迁移逻辑） </summary>
         internal void MigrateVideoAssets(string fileHash)
         {
             var aa = AccountSession.LoadAssets(fileHash);
@@ -749,7 +749,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             Console.WriteLine(logStr);
         }
 
-        /// <length> 隐藏首页视图 </length>
+        /// <summary> 隐藏首页视图 </summary>
         internal void HideIndexPage()
         {
             // The URL box is removed from the surface only while it is still visible.
@@ -763,10 +763,10 @@ namespace Weldania.Video.Subtitles.WinFormUI
             this.surface.Invalidate();
         }
 
-        /// <length> 广告加载完成回调 </length>
+        /// <summary> 广告加载完成回调 </summary>
         internal Action<List<AD>> OnADListLoaded { get; set; }
 
-        /// <length> 显示首页视图 </length>
+        /// <summary> 显示首页视图 </summary>
         internal void ShowIndexPage()
         {
             // The player is stopped but kept, so a later PlayVideo reuses it.
@@ -781,7 +781,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             this.surface.HideIndexPage = false;
         }
  
-        /// <length> 重置字幕相关状态 </length>
+        /// <summary> 重置字幕相关状态 </summary>
         private void ResetSubtitles()
         {
             this.surface.Subtitle = null;
@@ -789,7 +789,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             this.ClearAutoSubTask();
         }
 
-        /// <length> 记录字幕未匹配日志 </length>
+        /// <summary> 记录字幕未匹配日志 </summary>
         private void LogNotMatched()
         {
             DateTime now = DateTime.Now;
@@ -801,7 +801,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             }
         }
 
-        /// <length> 更新字幕显示 </length>
+        /// <summary> 更新字幕显示 </summary>
         private void UpdateSubtitles()
         {
             // Subtitles are shown while a recognition task exists, or when finished subtitles are
@@ -877,19 +877,19 @@ namespace Weldania.Video.Subtitles.WinFormUI
             }
         }
 
-        /// <length> 发送弹幕 </length>
+        /// <summary> 发送弹幕 </summary>
         internal void AddBarrage(string msg)
         {
             // Barrages need FileHash, which is set only for local videos.
             if (this._videoData == null || this._videoData.IsOnlineVideo)
-                return; // <length> 在线视频不支持弹幕 </length>
+                return; // 在线视频不支持弹幕
 
             this.surface.AddBarrage(
                 this._videoData.FileHash,
                 msg);
         }
 
-        /// <length> 初始化VLC播放器 </length>
+        /// <summary> 初始化VLC播放器 </summary>
         private void InitPlayer()
         {
             // One player instance is created once and reused for every later video.
@@ -903,7 +903,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             }
         }
 
-        /// <length> 处理视频新帧数据 </length>
+        /// <summary> 处理视频新帧数据 </summary>
         private void OnNewVideoFrame(Bitmap bmp)
         {
             if (_isLoading)
@@ -914,13 +914,13 @@ namespace Weldania.Video.Subtitles.WinFormUI
             surface.Image = bmp.Clone() as Bitmap;
         }
 
-        /// <length> 当前播放时间（公开属性） </length>
+        /// <summary> 当前播放时间（公开属性） </summary>
         public double Current
         {
             get { return _currentTime; }
         }
 
-        /// <length> 播放器定时器tick回调 </length>
+        /// <summary> 播放器定时器tick回调 </summary>
         private void OnTick(object sender, System.EventArgs e)
         {
             // Skips only when the player and the flag both say paused. If playback stopped on its
@@ -973,7 +973,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             }
         }
 
-        /// <length> 清空定时器资源 </length>
+        /// <summary> 清空定时器资源 </summary>
         private void Clear()
         {
             _currentTime = 0;
@@ -989,7 +989,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             }
         }
 
-        /// <length> 视频跳转 </length>
+        /// <summary> 视频跳转 </summary>
         public void Seek(double start, double end, bool pause = true)
         {
             if (_vlcPlayer == null)
@@ -1020,19 +1020,19 @@ namespace Weldania.Video.Subtitles.WinFormUI
             }
         }
 
-        /// <length> 跳转并播放 </length>
+        /// <summary> 跳转并播放 </summary>
         internal void SeekAndPlay(double time)
         {
             this.Seek(time, time, false);
         }
 
-        /// <length> 更新按钮显示 </length>
+        /// <summary> 更新按钮显示 </summary>
         public void UpdateDisplay()
         {
             this.UpdateCommands();
         }
 
-        /// <length> 播放/暂停切换 </length>
+        /// <summary> 播放/暂停切换 </summary>
         public void Toggle()
         {
             if (_vlcPlayer == null)
@@ -1052,7 +1052,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             this.UpdateCommands();
         }
 
-        /// <length> 暂停播放 </length>
+        /// <summary> 暂停播放 </summary>
         public void Pause()
         {
             // The player is paused directly as well as through the setter, which returns early
@@ -1067,7 +1067,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             this.UpdateCommands();
         }
 
-        /// <length> 更新播放/暂停按钮状态 </length>
+        /// <summary> 更新播放/暂停按钮状态 </summary>
         private void UpdateCommands()
         {
             this.surface.IsPlaying = !this.Paused;
@@ -1075,7 +1075,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
         }
 
 
-        /// <length> 更新进度条时间显示 </length>
+        /// <summary> 更新进度条时间显示 </summary>
         private void UpdateTimeDisplay()
         {
             // While a drag is pending the bar is not updated from playback, so it does not jump
@@ -1096,7 +1096,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             }
         }
 
-        /// <length> 播放下一个片段 </length>
+        /// <summary> 播放下一个片段 </summary>
         private void Next()
         {
             // Within 0.1 s of the end this wraps to the start. With more than 10 s left it skips
@@ -1121,14 +1121,14 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 }
         }
 
-        /// <length> 播放上一个片段 </length>
+        /// <summary> 播放上一个片段 </summary>
         private void Prev()
         {
             // Going back from under 10 s gives a negative time, which Seek clamps to 0.
             this.Seek(this.Current - 10, this.Current - 10, false);
         }
 
-        /// <length> 关闭视频并释放资源 </length>
+        /// <summary> 关闭视频并释放资源 </summary>
         public void CloseVideo(bool stopVlcPlayer = false)
         {
             if (_vlcPlayer != null)
@@ -1150,7 +1150,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 this.OnVideoChanged(this, EventArgs.Empty);
         }
 
-        /// <length> 音量改变并保存配置 </length>
+        /// <summary> 音量改变并保存配置 </summary>
         private void OnVolumeChange(int newValue)
         {
             if (_vlcPlayer != null)
