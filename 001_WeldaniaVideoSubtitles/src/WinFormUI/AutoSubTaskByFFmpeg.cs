@@ -165,9 +165,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
                             lock (AudioDataSyncRoot)
                             {
                                 if (detectIdx < _audioData.Count)
-                                    _audioData[detectIdx] += Math.Abs(d * 1.9074068422498245e-08);
+                                    _audioData[detectIdx] += Math.Abs(d * (1.0 / short.MaxValue / 1600));
                                 else
-                                    _audioData.Add(Math.Abs(d * 1.9074068422498245e-08));
+                                    _audioData.Add(Math.Abs(d * (1.0 / short.MaxValue / 1600)));
                             }
                         }
                         DetectSubs();

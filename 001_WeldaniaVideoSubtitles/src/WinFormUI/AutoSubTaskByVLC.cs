@@ -151,9 +151,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
                     lock (AudioDataSyncRoot)
                     {
                         if (idx < _audioData.Count)
-                            _audioData[idx] += Math.Abs(val * 1.9074068422498245e-08);
+                            _audioData[idx] += Math.Abs(val * (1.0 / short.MaxValue / 1600));
                         else
-                            _audioData.Add(Math.Abs(val * 1.9074068422498245e-08));
+                            _audioData.Add(Math.Abs(val * (1.0 / short.MaxValue / 1600)));
                     }
                 }
             }
