@@ -107,12 +107,11 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 this._list.Width = 100;
                 this._list.Init();
                 this._list.Visible = false;
-                Weldania.Video.Subtitles.WinFormUI.UCLanguageList list = this._list;
-                list.LanguageChoose = (LanguageChooseHandler) Delegate.Combine(list.LanguageChoose, (LanguageChooseHandler) delegate (string langName, string langCode) {
+                this._list.LanguageChoose += delegate (string langName, string langCode) {
                     this._list.Visible = false;
                     Weldania.Video.Subtitles.WinFormUI.Language.SR.SetLang(langCode);
                     FrmMessageBox.Show(Weldania.Video.Subtitles.WinFormUI.Language.SR.SwitchLangSR, false);
-                });
+                };
             }
 
             protected override void OnMouseEnter(EventArgs e)
