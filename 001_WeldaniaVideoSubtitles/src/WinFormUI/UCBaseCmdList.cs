@@ -136,13 +136,13 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
             protected override void OnPaint(PaintEventArgs e)
             {
-                int num = 10;
-                int num2 = base.Width - num;
-                Point point = new Point(num2, (base.Height - 10) / 2);
-                Point point2 = new Point(num2, (base.Height / 2) + 5);
-                Point point3 = new Point(base.Width - 5, base.Height / 2);
+                int arrowWidth = 10;
+                int arrowX = base.Width - arrowWidth;
+                Point top = new Point(arrowX, (base.Height - 10) / 2);
+                Point bottom = new Point(arrowX, (base.Height / 2) + 5);
+                Point tip = new Point(base.Width - 5, base.Height / 2);
                 base.OnPaint(e);
-                e.Graphics.FillPolygon(new SolidBrush(Color.FromArgb(80, Color.Black)), new Point[] { point, point2, point3 });
+                e.Graphics.FillPolygon(new SolidBrush(Color.FromArgb(80, Color.Black)), new Point[] { top, bottom, tip });
             }
         }
 
