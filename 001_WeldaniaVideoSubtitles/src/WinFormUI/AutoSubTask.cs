@@ -450,7 +450,6 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 task2.IsEnglish = LangFrom == "EN";
                 task2.Text = CurrentTask.TextRaw;
                 task2.TranslateService = "ZIDONG";
-                CurrentTask.IsTranslated = true;
 
                 if (task2.IsTranslated) continue;
 

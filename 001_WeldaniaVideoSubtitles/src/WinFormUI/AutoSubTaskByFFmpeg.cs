@@ -356,7 +356,6 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 task.IsEnglish = LangFrom == "EN";
                 task.Text = info.TextRaw;
                 task.TranslateService = "ZIDONG";
-                info.IsTranslated = true;
                 if (task.IsTranslated) continue;
                 if (!string.IsNullOrEmpty(task.Text) && string.IsNullOrEmpty(info.TextTranslated))
                 {

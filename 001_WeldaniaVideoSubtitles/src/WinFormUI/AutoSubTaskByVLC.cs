@@ -358,7 +358,6 @@ namespace Weldania.Video.Subtitles.WinFormUI
                     task.IsEnglish = LangFrom == "EN";
                     task.Text = info.TextRaw;
                     task.TranslateService = "ZIDONG";
-                    info.IsTranslated = true;
 
                     if (!task.IsTranslated)
                     {

@@ -366,6 +366,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
                             }
                         }
                     }
+                    // Marked inside the lock, so the other thread skips it even if the translation
+                    // fails or comes back empty. It is not retried.
                     if (subToTranslate != null) subToTranslate.IsTranslated = true;
                 }
 
@@ -381,10 +383,6 @@ namespace Weldania.Video.Subtitles.WinFormUI
                 task.OriginalLanguage = _langFrom;
                 task.Original = subToTranslate.TextRaw;
                 task.IsCandidateTask = isCandidateTasks;
-
-                // The item is marked before the call, so later scans skip it even if the
-                // translation fails or comes back empty. It is not retried.
-                subToTranslate.IsTranslated = true;
 
                 if (!task.IsTranslated)
                 {
