@@ -73,6 +73,14 @@ namespace WeldaniaVideoSubtitles.Tests
             other.SignIn("alice", "wrong", e => error = e, null);
             Assert.False(other.IsOnline);
             Assert.Equal("帐号或密码错误", error);
+
+            // A password with characters that mean something in a query ('#' ends it, '+' reads as a space).
+            error = null;
+            new AccountSession().SignUp("carol", "#a+b", "carol@mail.example", "yw", e => error = e, null);
+            var carol = new AccountSession();
+            carol.SignIn("carol", "#a+b", e => error = e, null);
+            Assert.Null(error);
+            Assert.True(carol.IsOnline);
         }
 
         [Fact]

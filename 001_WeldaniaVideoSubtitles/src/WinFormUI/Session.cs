@@ -282,7 +282,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
         public void SignUp(string account, string pwd, string email, string platform, Action<string> onError, Action<string> onOk)
         {
 
-            string path = string.Format("?cmd=signup&id={0}&pwd={1}&email={2}&platform={3}", account, pwd, email, platform);
+            string path = string.Format("?cmd=signup&id={0}&pwd={1}&email={2}&platform={3}", Uri.EscapeDataString(account), Uri.EscapeDataString(pwd), Uri.EscapeDataString(email), Uri.EscapeDataString(platform));
             Crawler crawler = new Crawler();
             crawler.CookieManager = _cookies;
             crawler.ExceptionReceived += (sender, e) =>
@@ -355,7 +355,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
         {
             string url = "http://www.ucenter.example/index.php?g=api&m=ucenter&method=1010";
             string key = "YOUR_API_KEY";
-            string body = string.Format("username={0}&password={1}&key={2}", account, pwd, key);
+            string body = string.Format("username={0}&password={1}&key={2}", Uri.EscapeDataString(account), Uri.EscapeDataString(pwd), key);
             byte[] data = Encoding.UTF8.GetBytes(body);
             HttpWebRequest req = (HttpWebRequest)WebRequest.Create(url);
             req.Method = "POST";
@@ -432,7 +432,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
         public void SignIn(string account, string pwd, Action<string> onError, Action<string> onOk)
         {
             string realAccount = account;
-            string path = string.Format("?cmd=signin&id={0}&salt={1}&pwd={2}", account, CalcMd5(pwd, Salt), pwd);
+            string path = string.Format("?cmd=signin&id={0}&salt={1}&pwd={2}", Uri.EscapeDataString(account), CalcMd5(pwd, Salt), Uri.EscapeDataString(pwd));
             Crawler crawler = new Crawler();
             crawler.CookieManager = _cookies;
             string str = crawler.GetResponseString(new Uri(Setting.Server + path));
@@ -507,7 +507,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
         public void ResetPassword(string account, string pwd, Action<string> onError, Action<string> onOk)
         {
 
-            string path = string.Format("?cmd=resetpassword&id={0}&pwd={1}", account, pwd);
+            string path = string.Format("?cmd=resetpassword&id={0}&pwd={1}", Uri.EscapeDataString(account), Uri.EscapeDataString(pwd));
             Crawler crawler = new Crawler();
             crawler.CookieManager = _cookies;
             crawler.ExceptionReceived += (sender, e) =>
