@@ -482,6 +482,29 @@ namespace WeldaniaVideoSubtitles.Tests
         }
 
         [Fact]
+        public void AListedWordIsRedInTheRowsScrolledIntoView()
+        {
+            Swords.Words.Add("gun");
+            try
+            {
+                _ws.LoadSubtitles(Enumerable.Range(0, 40).Select(i => new SubtitleInfo { Start = i * 0.35, End = i * 0.35 + 0.3, TextRaw = "a gun" }).ToList());
+                var table = Part<UCFastSubTable>("EditorTable");
+                table.UpdateDisplay(true, true);
+                var last = Ui.Get<Weldania.Controls.Container>(table, "_cvs").Controls.OfType<SubEditView>().Last();
+                // The rows scrolled out hand their text boxes on to the rows scrolled in.
+                table.ScrollToItem(last);
+                RichTextBox box = null;
+                Assert.True(Ui.WaitFor(() => (box = Ui.Get<RichTextBox>(Ui.Get<TextEditor>(last, "_txtRaw"), "_tbBox")) != null, 5000));
+                box.Select(3, 1);
+                Assert.Equal(Color.Red.ToArgb(), box.SelectionColor.ToArgb());
+            }
+            finally
+            {
+                Swords.Words.Remove("gun");
+            }
+        }
+
+        [Fact]
         public void DeletingARowAsksAndNoKeepsIt()
         {
             var subs = Load(2, 3, 4, 5);

@@ -180,8 +180,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
                     {
                         _tbBox = Alloc();
 
-                        // Setting Text here raises TextChanged after the handlers are attached, so
-                        // that pass recolours the sensitive words.
+                        // Set before the handlers are attached, so it raises no recolouring pass here;
+                        // the pass runs once the font below is set.
                         if (_tbBox.Text != Text) 
                             _tbBox.Text = Text;
 
@@ -204,6 +204,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
                         // The font is set on every allocation because a pooled box keeps the font
                         // of its last user.
                         _tbBox.Font = new Font("Microsoft YaHei", FontSize);
+                        // Setting the font repaints every word in it, so the sensitive words are coloured again.
+                        _tbBox_TextChanged(_tbBox, EventArgs.Empty);
                     }
 
                     if (_tbBox.Location != TextEditor.CachingLocation)
