@@ -214,11 +214,19 @@ namespace WeldaniaVideoSubtitles.Tests
                 player.Pause();
                 for (int i = 0; i < 300 && player.GetState() != VlcPlayerState.Paused; i++) Thread.Sleep(100);
                 Assert.Equal(VlcPlayerState.Paused, player.GetState());
+                // Paused, the position stays where it is.
+                double pausedAt = player.GetPlayTime();
+                Thread.Sleep(500);
+                Assert.Equal(pausedAt, player.GetPlayTime());
 
                 player.SetVolume(40);
                 Assert.Equal(40, player.GetVolume());
 
+                Thread.Sleep(500);
                 player.Play();
+                for (int i = 0; i < 300 && player.GetState() != VlcPlayerState.Playing; i++) Thread.Sleep(10);
+                // It resumes where it was paused.
+                Assert.True(player.GetPlayTime() < pausedAt + 0.4);
                 player.SetPlayTime(6.5);
                 for (int i = 0; i < 300 && player.GetState() != VlcPlayerState.Ended; i++) Thread.Sleep(100);
                 Assert.Equal(VlcPlayerState.Ended, player.GetState());

@@ -154,6 +154,8 @@ namespace Weldania.Video.Subtitles.WinFormUI
 
         public void Play()
         {
+            // The time spent paused is not added on: the next reading starts the count again.
+            lastPlayTime = 0;
             if (libvlc_media_player_ != IntPtr.Zero) LibVlcAPI.libvlc_media_player_play(libvlc_media_player_);
         }
 
@@ -184,9 +186,9 @@ namespace Weldania.Video.Subtitles.WinFormUI
         long lastPlayTimeGlobal = 0; 
         /// <summary>
         /// Returns the playback position in seconds. LibVLC reports its time in coarse steps, so
-        /// while the reported value stays the same, the milliseconds elapsed since it was first
-        /// seen are added on. For example, if 5000 ms is first read at tick 100000 and 5000 ms is
-        /// read again at tick 100250, the result is 5250 ms, which is 5.25 s.
+        /// while it plays and the reported value stays the same, the milliseconds elapsed since it
+        /// was first seen are added on. For example, if 5000 ms is first read at tick 100000 and
+        /// 5000 ms is read again at tick 100250, the result is 5250 ms, which is 5.25 s.
         /// </summary>
         public double GetPlayTime()
         {
@@ -199,7 +201,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             _lastFromTime = long.MinValue;
             // A reported time of 0 is never extrapolated, so a stopped or unstarted player reads
             // 0.
-            if (lastPlayTime == playTime && lastPlayTime != 0)
+            if (lastPlayTime == playTime && lastPlayTime != 0 && IsPlaying())
             {
                 playTime = playTime + (Environment.TickCount - lastPlayTimeGlobal);
             }
