@@ -361,7 +361,7 @@ namespace Weldania.Video.Subtitles.WinFormUI
             }
 
 
-            SegmentSet set = this.Segments;
+            SegmentSet set = this.Player.Segments;
             SegmentInfo current = set.FindCurrent(this.Player.Current);
             this.ActiveSegment = current;
             if (this.DisplayObjects != null) this.DisplayObjects.Clear();
